@@ -1,0 +1,24 @@
+ using UnityEngine;
+
+ public class VertexColor : MonoBehaviour {
+ // Use this for initialization
+ public Color vertexColor;
+ void Start () {
+     Mesh mesh = this.gameObject.GetComponent<MeshFilter>().mesh;
+
+     mesh.normals = mesh.vertices;
+
+     Color[] vertexColors = mesh.colors;
+
+     for(int i=0; i<mesh.colors.Length; i++){
+         vertexColors[i] = vertexColor;
+     }
+
+     mesh.colors = vertexColors;
+ }
+	
+ // Update is called once per frame
+ void Update () {
+	
+ }
+ }
