@@ -1,0 +1,6 @@
+// Stand-in for NGUI's UIScrollView: marks the panel that UIDragScrollView drags.
+using UnityEngine;
+
+public class UIScrollView : MonoBehaviour
+{
+}
