@@ -37,7 +37,7 @@ namespace UnityEngine
 
         internal static bool HasScene(string name) { return sceneIndex.ContainsKey(name); }
         internal static bool HasScene(int index) { return sceneBuilders.ContainsKey(index); }
-        internal static int SceneIndex(string name) { return sceneIndex.TryGetValue(name, out int i) ? i : -1; }
+        public static int SceneIndex(string name) { return sceneIndex.TryGetValue(name, out int i) ? i : -1; }
         internal static int LoadedLevel { get { return loadedLevel; } }
 
         internal static GameObject Prefab(string path)
@@ -65,6 +65,10 @@ namespace UnityEngine
 
         internal static void Register(GameObject go) { objects.Add(go); }
         internal static List<GameObject> Objects() { objects.RemoveAll(o => o.destroyed); return new List<GameObject>(objects); }
+
+        /// <summary>Every live object in the scene, in creation order (the host's lookups).</summary>
+        public static List<GameObject> AllObjects() { return Objects(); }
+        public static List<GameObject> Roots() { return Objects().FindAll(o => o.transform.parent == null); }
 
         // ---- level loading ----
         public static void LoadLevel(int index)

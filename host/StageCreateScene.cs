@@ -1,0 +1,17 @@
+// The StageCreate scene and its prefabs, built from the project's components.
+using UnityEngine;
+using static Host.Build;
+
+namespace Host
+{
+    public static class StageCreateScene
+    {
+        public static void Build()
+        {
+        }
+
+        public static void RegisterPrefabs()
+        {
+        }
+    }
+}
