@@ -145,7 +145,8 @@ namespace UnityEngine
                     if (m.Name != name) continue;
                     ParameterInfo[] ps = m.GetParameters();
                     if (ps.Length == 0 && found == null) found = m;
-                    else if (ps.Length == 1 && (value == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(value)))
+                    else if (ps.Length == 1 && (value == null ? !ps[0].ParameterType.IsValueType
+                        : ps[0].ParameterType.IsInstanceOfType(value) || (value is int && ps[0].ParameterType == typeof(float))))
                         { found = m; break; }
                 }
             }

@@ -87,7 +87,12 @@ public class iTween : MonoBehaviour
     {
         if (stopped) return;
         float dt = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-        if (delay > 0) { delay -= dt; return; }
+        if (delay > 0)
+        {
+            delay -= dt;
+            if (delay > 0) return;
+            dt = -delay;    // the rest of this frame runs the tween
+        }
         if (!begun) begin();
 
         elapsed += dt;
