@@ -128,6 +128,11 @@ namespace Host
                         : type != null && typeof(Component).IsAssignableFrom(type) ? (object)other.GetComponent(type) : other;
                 }
                 else if (type == typeof(string)) value = arg;
+                else if (type == typeof(Vector2))
+                {
+                    string[] xy = arg.Split(',');
+                    value = new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+                }
                 else if (type == typeof(bool) || arg == "true" || arg == "false") value = bool.Parse(arg);
                 else if (type == typeof(float) && float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) value = f;
                 else if (int.TryParse(arg, out int n)) value = n;

@@ -212,6 +212,7 @@ namespace UnityEngine
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 c.Box(out Vector3 min, out Vector3 max);
+                if (Overlap(origin, origin, min, max)) continue;   // a ray from inside a collider does not hit it
                 float near = 0, far = best;
                 bool miss = false;
                 for (int a = 0; a < 3 && !miss; a++)

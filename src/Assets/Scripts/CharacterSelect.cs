@@ -431,7 +431,7 @@ public class CharacterSelect : MonoBehaviour
         SelectCharacterIcon _tmpIcon = selectObj.GetComponent<SelectCharacterIcon>();
         _tmpIcon.setSelect(isNewChara);
         setCharacterName(_tmpIcon.characterIndex);
-        float posX = uiPanel.GetViewSize().x / 2 - charaPosSpanX * characterIndex;
+        float posX = uiPanel.GetViewSize().x / 2 - charaPosSpanX * (characterIndex + 0.5f);
         uiPanel.transform.localPosition = new Vector3(posX, 0, 0);
         uiPanel.clipOffset = new Vector2(-posX, 0);
         childCenterObj.GetChild(selectCharaIndex).GetComponent<SelectCharacterIcon>().selectCheck();

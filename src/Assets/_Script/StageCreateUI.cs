@@ -190,6 +190,7 @@ public class StageCreateUI : MonoBehaviour
 
 	void OnPress(bool isDown){
 		if(isDown){
+			tmpSelectPos = Vector3.zero;
 			createTouchCheck();
 		}else{
 		}
@@ -672,7 +673,7 @@ public class StageCreateUI : MonoBehaviour
 
 		foreach (string line in lines)
 		{
-			if(line.Length < 2 || line.Substring(0,2) == "//"){
+			if(line.Length < 2 || line.Substring(0,2) == "//" || line.Substring(0,2) == "##"){
 				
 			}else{
 				spData = line.Split(new char[]{','});
