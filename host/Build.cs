@@ -10,7 +10,7 @@ namespace Host
         public static GameObject Obj(string name, Transform parent = null, float x = 0, float y = 0, float z = 0)
         {
             GameObject go = new GameObject(name);
-            if (parent != null) { go.transform.parent = parent; go.layer = parent.gameObject.layer; }
+            if (parent != null) { go.transform.SetParent(parent, false); go.layer = parent.gameObject.layer; }
             go.transform.localPosition = new Vector3(x, y, z);
             return go;
         }

@@ -9,7 +9,7 @@ namespace Host
     {
         public static void Build()
         {
-            GameObject cam = Obj("Main Camera", null, 4, 37, -18);
+            GameObject cam = Obj("MainCamera", null, 4, 37, -18);
             cam.tag = "MainCamera";
             Add<Camera>(cam, c => c.fieldOfView = 40);
 
@@ -27,15 +27,15 @@ namespace Host
             Mesh("SeaSurface", sea.transform, 0, 5);
 
             // the UI root sits far above the field so that its button boxes never meet the stage
-            GameObject uiRoot = Obj("UI Root", null, 0, 1000);
+            GameObject uiRoot = Obj("UIRoot", null, 0, 1000);
             uiRoot.layer = 5;
-            uiRoot.transform.localScale = Vector3.one * (2f / 480f);
             GameObject uiCam = Obj("Camera", uiRoot.transform);
             Add<Camera>(uiCam, c => { c.orthographic = true; c.orthographicSize = 1; });
             Add<UICamera>(uiCam);
             MainGame_Master master = Add<MainGame_Master>(uiRoot);
             GameMainUIPanel ui = MainGameUI.Build(uiRoot.transform, master);
             master.touchAreaObj = ui.touchAreaObj;
+            uiRoot.transform.localScale = Vector3.one * (2f / 480f);    // NGUI's root: 480 pixels high are 2 units
 
             GameObject stage = Obj("StageGroup");
             Add<StageGroup>(stage, g =>

@@ -38,10 +38,9 @@ namespace Host
 
             Transform stageGroup = Obj("StageGroup").transform;
 
-            // NGUI: far from the stage and scaled down, so the stage's raycasts never meet a button.
+            // NGUI: far from the stage, so the stage's raycasts never meet a button.
             GameObject root = Obj("UIRoot", null, -1000, -1000, 0);
             root.layer = 5;
-            root.transform.localScale = Vector3.one * (2f / 480f);
             Transform r0 = root.transform;
             GameObject uiCam = Obj("Camera", r0);
             Add<Camera>(uiCam, c => { c.orthographic = true; c.orthographicSize = 1; });

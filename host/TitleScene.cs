@@ -53,7 +53,7 @@ namespace Host
                     o.getGemEffect = Inactive(Obj("GetGemEffect", area.transform));
                     o.getGemLineEffect = Inactive(Obj("GetGemLineEffect", area.transform)).transform;
                     o.gemRollTarget = Inactive(Obj("GemRollTarget", area.transform)).transform;
-                    o.gemPosTarget = Obj("GemPosTarget", area.transform, 0, 2.5f, 0).transform;
+                    o.gemPosTarget = Obj("GemPosTarget", o.gemRollTarget).transform;
                 });
             }
             Transform startCamPos = Obj("StartCamPos", null, 0, 2.5f, -9).transform;

@@ -159,7 +159,9 @@ namespace UnityEngine
             if (!(b is MonoBehaviour mb)) { SendToStandIn(b, name); return null; }
             MethodInfo m = FindMessage(b.GetType(), name, null);
             if (m == null || m.GetParameters().Length != 0) return null;
-            object result = m.Invoke(b, null);
+            object result;
+            try { result = m.Invoke(b, null); }
+            catch (TargetInvocationException e) { Debug.LogException(e); return null; } // logged, the frame goes on
             if (result is IEnumerator routine) mb.StartCoroutine(routine);
             return result;
         }

@@ -166,7 +166,9 @@ namespace UnityEngine
                 if (m == null) continue;
                 received = true;
                 object[] args = m.GetParameters().Length == 0 ? null : new object[] { value };
-                object result = m.Invoke(c, args);
+                object result;
+                try { result = m.Invoke(c, args); }
+                catch (TargetInvocationException e) { Debug.LogException(e); continue; }
                 if (result is IEnumerator routine) mb.StartCoroutine(routine);
             }
             if (!received && options == SendMessageOptions.RequireReceiver)

@@ -32,7 +32,12 @@ namespace UnityEngine
         public static void Log(object message) { Engine.Output(message == null ? "Null" : message.ToString()); }
         public static void LogWarning(object message) { Engine.Output("Warning: " + message); }
         public static void LogError(object message) { Engine.Output("Error: " + message); }
-        public static void LogException(Exception e) { Engine.Output("Exception: " + (e.InnerException ?? e)); }
+        public static void LogException(Exception e)
+        {
+            Exception inner = e.InnerException ?? e;
+            string at = (inner.StackTrace ?? "").Split('\n')[0].Trim();
+            Engine.Output(inner.GetType().Name + ": " + inner.Message + " " + at);
+        }
     }
 
     public enum SystemLanguage { Japanese, English, Unknown }

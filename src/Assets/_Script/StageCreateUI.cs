@@ -678,6 +678,7 @@ public class StageCreateUI : MonoBehaviour
 			}else{
 				spData = line.Split(new char[]{','});
 				string name = spData[0];
+				if(!createLoadList.ContainsKey(name) && !blockMeshList.ContainsKey(name)) continue;
 				if(!mList.ContainsKey(name)){	
 					mList.Add(name,(GameObject)Resources.Load("CreateModeObj/Block"));
 				}
