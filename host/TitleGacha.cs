@@ -55,6 +55,7 @@ namespace Host
             UIPanel panel = Add<UIPanel>(scroll, p => p.clipSize = new Vector2(800, 160));
             Add<UIScrollView>(scroll);
             GameObject grid = Obj("CharaGrid", scroll.transform, -400 + 50, 0);
+            CharacterSelect select = go.AddComponent<CharacterSelect>();
             for (int i = 0; i < Charas; i++)
             {
                 GameObject icon = Obj("Chara" + i / 10 + i % 10, grid.transform, i * 100, 0);
@@ -63,9 +64,8 @@ namespace Host
                 Mesh("Body", icon.transform);
                 Add<SelectCharacterIcon>(icon, s => s.characterIndex = i);
                 Add<UIDragScrollView>(icon, d => d.scrollView = scroll.GetComponent<UIScrollView>());
+                EventDelegate.Set(Add<UIEventTrigger>(icon).onClick, () => select.tapCharaMove(icon.transform));    // a tap centres it
             }
-            CharacterSelect select = go.AddComponent<CharacterSelect>();
-            EventDelegate.Callback[] none = { };
             select.childCenterObj = grid.transform;
             select.childCenter = Add<UICenterOnChild>(grid, c => c.enabled = false);
             select.grid = Add<UIGrid>(grid, g => g.cellWidth = 100);
@@ -86,7 +86,7 @@ namespace Host
             select.specialCharaMessageObj = Inactive(Obj("SpecialCharaMessage", check));
             select.getCharaEffect = Inactive(Obj("GetCharaEffect", check));
             Add<MeshRenderer>(select.getCharaEffect);
-            select.getCharaWindow = Inactive(Obj("GetCharaWindow", go.transform));
+            select.getCharaWindow = Inactive(Obj("TicketGetCharaWindow", go.transform));
             Button("GetCharaButton", select.getCharaWindow.transform, select.getChara);
             Button("GetCharaCloseButton", select.getCharaWindow.transform, select.closeGetCharaWindow);
             select.ticketCountIcon = Obj("TicketCountIcon", go.transform, 300, 120);

@@ -99,6 +99,7 @@ namespace Host
             });
             DebugButton debug = Add<DebugButton>(Obj("DebugAreaOpenButton", stagePanel.transform, -300, 200));
             EventDelegate.Set(Add<UIEventTrigger>(debug.gameObject).onClick, debug.areaOpen);
+            for (int s = 0; s < Stages; s++) StageTag(stagePanel.transform, symbols[0].stageSelectBoxList[s].transform, s);
             stagePanel.AddComponent<ComingSoonMessage>().textMesh = Add<TextMesh>(Obj("ComingSoon", stagePanel.transform));
 
             Add<SelectUI_Master>(select, m =>
@@ -127,6 +128,25 @@ namespace Host
                 b.clearClownObj = Inactive(Obj("Clown", go.transform, 0, 0.8f, 0));
                 b.animator = Add<Animator>(go);
                 b.animationEvent = clipEvents;
+            });
+        }
+
+        // A tag over a first-area box: its state and comment, shown when the camera comes near its target.
+        static void StageTag(Transform panel, Transform box, int s)
+        {
+            GameObject go = Obj("StageTag00-" + s / 10 + s % 10, panel);
+            Box(go, new Vector3(60, 60, 1));
+            Transform target = Obj("TagTarget", box, 0, 2.5f, -2.5f).transform;
+            Add<StageTag>(go, t =>
+            {
+                t.areaIndex = 0; t.stageIndex = s;
+                t.numTxt = Label("Num", go.transform);
+                t.tagBase = Sprite("TagBase", go.transform);
+                t.lockIcon = Obj("LockIcon", go.transform);
+                t.newIcon = Obj("NewIcon", go.transform);
+                t.commentIcon = Obj("CommentIcon", go.transform);
+                t.commentTxt = Label("Comment", t.commentIcon.transform);
+                t.tagPosTarget = target;
             });
         }
 

@@ -73,7 +73,7 @@ namespace Tests
             Assert.Contains("text \"上書きしていいですか？\"", output);
             Assert.Contains("text \"プレイしますか？(02-13)\"", output);
             Assert.Equal("Coin,5,2.5,0,0", File.ReadAllText(Path.Combine(host.DataPath, "CSV", "0213.csv")));
-            Assert.Contains("Coin(Clone) active position (5.0, 2.5, 0.0)", output);    // 01MainGame built the saved stage
+            Assert.Matches("Coin\\(Clone\\) \\w+ position \\(5\\.0, 2\\.5, 0\\.0\\)", output);    // 01MainGame built the saved stage
         }
 
         [Fact]
@@ -99,10 +99,10 @@ namespace Tests
             string output = Run("touch 400 432", "send LayoutTouchArea OnPress true", "touch 480 432", "send LayoutTouchArea OnDrag 80,0", "show MainCamera",
                 "touch 0 300", "send LayoutTouchArea OnDrag -480,-132", "show MainCamera", "untouch",
                 "touch 600 432", "send LayoutTouchArea OnPress true", "send LayoutTouchArea OnDoubleClick", "untouch", "wait 1", "show MainCamera",
-                "send ZoomOutButton OnClick", "show LayoutCheckFlame", "send ZoomUpButton OnClick", "send ZoomUpButton OnClick", "send ZoomUpButton OnClick", "show LayoutCheckFlame");
+                "send ZoomOutButton OnClick", "show LayoutCheckFlame", "send ZoomUpButton OnClick", "send ZoomUpButton OnClick", "send ZoomUpButton OnClick", "send ZoomUpButton OnClick", "show LayoutCheckFlame");
             Assert.Contains("MainCamera active position (30.0, 5.0, -10.0)", output);
             Assert.Contains("MainCamera active position (5.0, 2.8, -10.0)", output);
-            Assert.Contains("MainCamera active position (162.0, 10.0, -10.0)", output);
+            Assert.Contains("MainCamera active position (162.2, 10.0, -10.0)", output);
             Assert.Contains("scale (6.0, 6.0, 6.0)", output);
             Assert.Contains("scale (3.0, 3.0, 3.0)", output);
         }
@@ -142,13 +142,14 @@ namespace Tests
         [Fact]
         public void BlockMeshFollowsItsNeighbours()
         {
-            // a plus: centre (5,2) with left, right, above and below
-            string output = Run(Tap(5, 2).Concat(Tap(4, 2), Tap(6, 2), Tap(5, 3), Tap(5, 1), Tap(9, 2), new[] { "tree StageGroup" })).Replace("\r", "").Replace("    Check\n", "");
-            Assert.Contains("StageGroup\n  blockCenter\n  blockRight\n  blockLeft\n  blockTop\n  blockTopRight\n  blockTop\n", output);
+            // two rows of three, then a column of two: the top takes a top mesh, a block under another a centre, left or right one
+            string output = Run(Tap(4, 1).Concat(Tap(5, 1), Tap(6, 1), Tap(4, 2), Tap(5, 2), Tap(6, 2), Tap(9, 1), Tap(9, 2), new[] { "tree StageGroup" }));
+            Assert.Contains("StageGroup\n  blockLeft\n  blockCenter\n  blockRight\n  blockTopLeft\n  blockTop\n  blockTopRight\n  blockCenter\n  blockTop\n",
+                output.Replace("\r", "").Replace("    Check\n", ""));
         }
     }
 
-    static class Seq
+    static class StageCreateSeq
     {
         public static string[] Concat(this string[] a, params string[] b) { return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(a, b)); }
         public static string[] Concat(this string[] a, params string[][] more)

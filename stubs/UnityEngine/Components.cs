@@ -104,8 +104,19 @@ namespace UnityEngine
         public Color startColor = Color.white;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
-        public int GetParticles(Particle[] particles) { return 0; }
-        public void SetParticles(Particle[] particles, int size) { }
+        // Nothing is emitted: the live particles are those last given to SetParticles.
+        Particle[] live = new Particle[0];
+        public int GetParticles(Particle[] particles)
+        {
+            int n = Mathf.Min(live.Length, particles.Length);
+            System.Array.Copy(live, particles, n);
+            return n;
+        }
+        public void SetParticles(Particle[] particles, int size)
+        {
+            live = new Particle[size];
+            System.Array.Copy(particles, live, size);
+        }
     }
 
     public class Mesh : Object

@@ -172,12 +172,12 @@ namespace UnityEngine
             }
 
             List<Collider> all = All();
+            List<Collider> movers = all.FindAll(Moves);
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < all.Count; i++)
-                for (int j = i + 1; j < all.Count; j++)
+            foreach (Collider a in movers)
+                foreach (Collider b in all)
                 {
-                    Collider a = all[i], b = all[j];
-                    if (!(a.isTrigger || b.isTrigger) || !(Moves(a) || Moves(b))) continue;
+                    if (a == b || (Moves(b) && all.IndexOf(b) < all.IndexOf(a)) || !(a.isTrigger || b.isTrigger)) continue;
                     if (a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody) continue;
                     a.Box(out Vector3 amin, out Vector3 amax);
                     b.Box(out Vector3 bmin, out Vector3 bmax);
@@ -193,8 +193,9 @@ namespace UnityEngine
 
         static void Send(Collider a, Collider b, string message)
         {
-            if (a.Live && b.Live) a.gameObject.SendMessage(message, b, SendMessageOptions.DontRequireReceiver);
-            if (a.Live && b.Live) b.gameObject.SendMessage(message, a, SendMessageOptions.DontRequireReceiver);
+            if (!a.Live || !b.Live) return;    // both hear the contact, even when the first turns a collider off
+            a.gameObject.SendMessage(message, b, SendMessageOptions.DontRequireReceiver);
+            b.gameObject.SendMessage(message, a, SendMessageOptions.DontRequireReceiver);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray.origin, ray.direction, out hit, float.PositiveInfinity, DefaultRaycastLayers); }
