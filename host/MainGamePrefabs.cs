@@ -32,7 +32,7 @@ namespace Host
             Engine.RegisterPrefab("GameField/BackFieldSet00", BackField);
             foreach (string tag in new[] { "TutorialJump", "TutorialJumpPow", "TutorialJumpPowClear", "TutorialFlyingJump", "TutorialFlyingEnd",
                 "TutorialFlyingFall", "TutorialFirstJump", "TutorialDoubleJump", "TutorialEndMessage" })
-                Engine.RegisterPrefab("GameField/" + tag, () => Trigger(tag, tag, new Vector3(1, 60, 4)));
+                Engine.RegisterPrefab("GameField/" + tag, () => Trigger(tag, tag, new Vector3(1, 200, 4)));
             Engine.RegisterPrefab("GameField/BossEndArea", () => Trigger("BossEndArea", "BossEndArea", new Vector3(1, 40, 6)));
 
             foreach (string name in new[] { "JumpEffect", "JumpEffect036", "Splash", "EatEffect", "BBokanClash", "BBokanEndClash" })

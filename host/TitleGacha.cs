@@ -27,7 +27,6 @@ namespace Host
                 g.titleObj = title;
                 g.gachaObj = machine;
                 g.gachaPlayAnim = Add<Animator>(machine);
-                g.closeButton = Obj("CloseButtonSlot", panel.transform);
                 g.eggList = new[] { Inactive(Obj("Egg0", machine.transform)), Inactive(Obj("Egg1", machine.transform)), Inactive(Obj("Egg2", machine.transform)) };
                 g.eggEffect = Add<ParticleSystem>(Inactive(Obj("EggEffect", go.transform)));
                 Add<GachaEggEffect>(g.eggEffect.gameObject);

@@ -191,6 +191,9 @@ namespace Host
             panel.gachaPanelObj = gachaPanel;
             panel.gachaCamera = gachaCamera;
             panel.gachaCloseButtonObj = Button("GachaCloseButton", gachaPanel.transform, panel.closeMenuWindow, 330, 190);
+            Gacha gacha = gachaCamera.transform.Find("Gacha").GetComponent<Gacha>();
+            gacha.closeButton = panel.gachaCloseButtonObj;
+            EventDelegate.Add(panel.gachaCloseButtonObj.GetComponent<UIEventTrigger>().onClick, gacha.closeGachaWindow);
             panel.gachaTutorialObj = Inactive(Button("GachaTutorial", gachaPanel.transform, panel.gachaTutorialOpenEvent));
             panel.gachaTutorialWindowObj = Inactive(Button("GachaTutorialWindow", panel.gachaTutorialObj.transform, panel.gachaTutorialCloseEvent));
             Button("GachaTutorialOpenEnd", panel.gachaTutorialWindowObj.transform, panel.activeGachaTutorialButton);

@@ -12,7 +12,7 @@ namespace Tests
     {
         static readonly string[] ToStageSelect = { "send GameStartButton OnClick", "wait 3" };
         static readonly string[] ToGacha = { "send GameStartButton OnClick", "wait 3", "send MenuButton OnClick", "wait 1.5", "send GachaButton OnClick", "frames 1" };
-        static readonly string[] Pull = { "send Gacha OnDragStart", "send Gacha OnPress false", "frames 40" };
+        static readonly string[] Pull = { "send Gacha OnDragStart", "send Gacha OnDrag 0,-60", "send Gacha OnPress false", "frames 40" };
 
         static HostRun New(params (string, object)[] prefs)
         {
@@ -52,7 +52,7 @@ namespace Tests
         [Fact]
         public void Job2_NearestIconIsSelected()
         {
-            string o = Run(New(("chara05", 1)), ToStageSelect, new[] { "send Chara05 OnClick", "frames 60", "show SelectCharaNameLabel", "show NewIcon",
+            string o = Run(New(("chara05", 1)), ToStageSelect, new[] { "send Chara05 OnClick", "frames 60", "show SelectCharaNameLabel", "show CharacterSelect/NewIcon",
                 "send Chara09 OnClick", "frames 120", "show SelectCharaNameLabel", "send Chara50 OnClick", "frames 200", "show SelectCharaNameLabel", "prefs" });
             Assert.Contains("text \"Red Piyo\"", o);
             Assert.Contains("NewIcon active", o);
@@ -174,9 +174,9 @@ namespace Tests
         [Fact]
         public void Rule_LockStatesAndTickets()
         {
-            string o = Run(New(("chara01", 1), ("chara02", 2)), ToStageSelect, new[] { "show NewIcon",
-                "send Chara01 OnClick", "frames 60", "show SelectCharaNameLabel", "show NewIcon",
-                "send Chara02 OnClick", "frames 60", "show SelectCharaNameLabel", "show NewIcon",
+            string o = Run(New(("chara01", 1), ("chara02", 2)), ToStageSelect, new[] { "show CharacterSelect/NewIcon",
+                "send Chara01 OnClick", "frames 60", "show SelectCharaNameLabel", "show CharacterSelect/NewIcon",
+                "send Chara02 OnClick", "frames 60", "show SelectCharaNameLabel", "show CharacterSelect/NewIcon",
                 "send Chara03 OnClick", "frames 60", "show SelectCharaNameLabel", "send CharacterSelect getChara", "show TicketCount", "prefs" });
             string[] shown = Regex.Matches(o, "^(SelectCharaNameLabel|NewIcon) (\\w+).*?(text \"(.*)\")?$", RegexOptions.Multiline)
                 .Select(m => m.Groups[1].Value == "NewIcon" ? m.Groups[2].Value : m.Groups[4].Value).ToArray();

@@ -595,8 +595,8 @@ public class GameMainUIPanel : MonoBehaviour
     // クリアしたステージを登録
     int area = MainGame_Master.getAreaIndex();
     int stage = MainGame_Master.getStageIndex();
-    string cripStr = "stage_" + ((area + 1) / 10).ToString()
-      + ((area + 1) % 10).ToString() + "-" + ((stage + 1) / 10).ToString() + ((stage + 1) % 10).ToString();  // 0から～ステージ番号に変換）
+    string cripStr = "stage_" + (area / 10).ToString()
+      + (area % 10).ToString() + "-" + (stage / 10).ToString() + (stage % 10).ToString();  // 0から～ステージ番号（読み手と同じ）
 
     if (MainGame_Master.modeType % 2 == 1)
     {
