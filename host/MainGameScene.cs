@@ -13,10 +13,8 @@ namespace Host
             cam.tag = "MainCamera";
             Add<Camera>(cam, c => c.fieldOfView = 40);
 
-            GameObject sound = Obj("Sound");
-            Add<Sound>(sound);
-            Audio("BGM", sound.transform); Audio("SE", sound.transform); Audio("SE_Loop", sound.transform);
-            Add<AdController>(Obj("AdController"));
+            // the title's System is kept across loads; only a start straight into this scene makes one
+            if (UnityEngine.Object.FindObjectOfType<Sound>() == null) UnityEngine.Object.Instantiate(Resources.Load("System/System"));
 
             // sky and sea follow the camera's x; the sea is the trigger a fall ends in
             GameObject skySea = Obj("SkySea");

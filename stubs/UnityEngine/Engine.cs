@@ -83,11 +83,11 @@ namespace UnityEngine
 
         static void Build(Action build)
         {
-            int before = objects.Count;
+            HashSet<GameObject> before = new HashSet<GameObject>(objects);
             building++;
             try { build(); }
             finally { building--; }
-            List<GameObject> made = objects.GetRange(before, objects.Count - before);
+            List<GameObject> made = objects.FindAll(o => !before.Contains(o));
             foreach (GameObject go in made)
                 if (go.transform.parent == null && !go.destroyed && go.activeInHierarchy) Activate(go);
         }
