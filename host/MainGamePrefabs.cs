@@ -18,7 +18,8 @@ namespace Host
             }
             Engine.RegisterPrefab("Character/ChaseCharacter", Chase);
 
-            Engine.RegisterPrefab("GameField/block", () => Block("block"));
+            foreach (string name in new[] { "block", "blockTop", "blockTopLeft", "blockTopRight", "blockCenter", "blockLeft", "blockRight" })
+                Engine.RegisterPrefab("GameField/" + name, () => Block(name));
             Engine.RegisterPrefab("GameField/Bokan", () => Enemy("Bokan", 1));
             Engine.RegisterPrefab("GameField/BigBokan", () => Enemy("BigBokan", 2, e => e.transform.localScale = Vector3.one * 1.5f));
             Engine.RegisterPrefab("GameField/Toge", () => Enemy("Toge", 1, e => e.isInvincibleEnemy = true));

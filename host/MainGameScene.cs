@@ -7,8 +7,19 @@ namespace Host
 {
     public static class MainGameScene
     {
+        static bool stageSet;
+
         public static void Build()
         {
+            // GAME_STAGE=area,stage[,mode]: the first load plays that stage, as if the stage select had set it
+            string[] given = (Environment.GetEnvironmentVariable("GAME_STAGE") ?? "").Split(',');
+            if (!stageSet && given.Length >= 2)
+            {
+                MainGame_Master.setStageIndex(int.Parse(given[0]), int.Parse(given[1]));
+                while (given.Length > 2 && MainGame_Master.modeType != int.Parse(given[2])) MainGame_Master.changeModeType();
+            }
+            stageSet = true;
+
             GameObject cam = Obj("MainCamera", null, 4, 37, -18);
             cam.tag = "MainCamera";
             Add<Camera>(cam, c => c.fieldOfView = 40);
@@ -102,12 +113,6 @@ namespace Host
         public static void RegisterPrefabs()
         {
             MainGamePrefabs.Register();
-
-            // GAME_STAGE=area,stage[,mode]: the indices the game starts with, as the stage select would set them
-            string[] stage = (Environment.GetEnvironmentVariable("GAME_STAGE") ?? "").Split(',');
-            if (stage.Length < 2) return;
-            MainGame_Master.setStageIndex(int.Parse(stage[0]), int.Parse(stage[1]));
-            while (stage.Length > 2 && MainGame_Master.modeType != int.Parse(stage[2])) MainGame_Master.changeModeType();
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Host
     public static class StageCreateScene
     {
         // createObjList: the 12 kinds, named as the main game loads them from GameField/.
-        public static readonly string[] Kinds = { "block", "Bokan", "HBokan", "BigBokan", "HBigBokan", "Toge", "HToge", "Pata", "HPata", "Coin", "BossEventArea", "GoalArea" };
+        public static readonly string[] Kinds = { "block", "Bokan", "HBokan", "BigBokan", "HBigBokan", "Toge", "HToge", "Pata", "HPata", "Coin", "BossEndArea", "GoalArea" };
         static readonly string[] KindEvents = { "Block", "Enemy_Bokan", "H_Enemy_Bokan", "Enemy_BigBokan", "H_Enemy_BigBokan", "Enemy_Toge", "H_Enemy_Toge", "Enemy_Pata", "H_Enemy_Pata", "Item_Coin", "Area_Boss", "Area_Goal" };
         // The block meshes by neighbours, one of each; every name is in blockNameList.
         public static readonly string[] BlockNames = { "blockTop", "blockTopLeft", "blockTopRight", "blockCenter", "blockLeft", "blockRight" };
@@ -173,7 +173,7 @@ namespace Host
             bool enemy = name.EndsWith("Bokan") || name.EndsWith("Toge") || name.EndsWith("Pata");
             // enemies and areas stand on their cell (pivot at the bottom), a block or a coin fills it
             float centre = name == "block" || name == "Coin" ? 0 : 0.5f;
-            return Engine.BuildTemplate(() => Placed(name, name == "block", enemy, name == "Coin", name == "BossEventArea", name == "GoalArea", hard, centre));
+            return Engine.BuildTemplate(() => Placed(name, name == "block", enemy, name == "Coin", name == "BossEndArea", name == "GoalArea", hard, centre));
         }
 
         // A placed object: CreateObj with its check mesh (coloured per kind) and a unit box the raycasts find.

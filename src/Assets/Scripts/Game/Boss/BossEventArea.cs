@@ -28,6 +28,11 @@ public class BossEventArea : MonoBehaviour
             bossCharacter.init(player); 
         }
 
+        if (boss != null)
+        {
+            boss.init(player);
+        }
+
         Destroy(gameObject);
     }
 }

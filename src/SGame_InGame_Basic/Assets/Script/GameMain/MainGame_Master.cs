@@ -201,7 +201,7 @@ public class MainGame_Master : MonoBehaviour
 		return STAGE_INDEX;
 	}
 	//isHardMode
-	public static bool isHardMode;
+	public static bool isHardMode { get { return modeType % 2 == 1; } }
 
     public static int modeType
     {
