@@ -108,7 +108,7 @@ namespace UnityEngine
         Particle[] live = new Particle[0];
         public int GetParticles(Particle[] particles)
         {
-            int n = Mathf.Min(live.Length, particles.Length);
+            int n = System.Math.Min(live.Length, particles.Length);
             System.Array.Copy(live, particles, n);
             return n;
         }
