@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("in-process engine")] // shares the engine statics with StageCreateTests
     public class GachaTests
     {
         static readonly string[] ToStageSelect = { "send GameStartButton OnClick", "wait 3" };

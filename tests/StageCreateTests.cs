@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("in-process engine")] // shares the engine statics with GachaTests
     public class StageCreateTests
     {
         // Runs the commands in 09StageCreate; returns what was printed from there on.
