@@ -395,15 +395,5 @@ namespace UnityEngine
             }
             return value;
         }
-
-        /// <summary>Resets the engine to no objects (tests start each case from here).</summary>
-        public static void Reset()
-        {
-            foreach (GameObject go in Objects()) DestroyTree(go);
-            objects.Clear(); prefabs.Clear(); timedDestroys.Clear(); pendingDestroys.Clear(); loads.Clear();
-            loadedLevel = -1;
-            Time.Reset();
-            Input.Reset();
-        }
     }
 }

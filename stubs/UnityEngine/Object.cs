@@ -105,7 +105,6 @@ namespace UnityEngine
             else if (was && !now) Engine.Deactivate(this);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
         internal void SetActiveQuiet(bool value) { active = value; }
 
         public T GetComponent<T>() where T : class
@@ -190,7 +189,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() where T : class { return gameObjectRef.GetComponents<T>(); }
         public T GetComponentInChildren<T>() where T : class { return gameObjectRef.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }
-        public bool CompareTag(string t) { return gameObjectRef.tag == t; }
         public void SendMessage(string methodName) { gameObjectRef.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { gameObjectRef.SendMessage(methodName, value); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, value, options); }
@@ -211,7 +209,6 @@ namespace UnityEngine
                 if (awoken && gameObject.activeInHierarchy) Engine.SetEnabled(this, value);
             }
         }
-        public bool isActiveAndEnabled { get { return enabledFlag && gameObject.activeInHierarchy; } }
     }
 
     public class YieldInstruction { }

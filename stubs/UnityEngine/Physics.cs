@@ -103,8 +103,6 @@ namespace UnityEngine
         readonly List<ControllerColliderHit> pending = new List<ControllerColliderHit>();
     }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-
     public class Rigidbody : Component
     {
         public Vector3 velocity;
@@ -119,7 +117,6 @@ namespace UnityEngine
         public Vector3 origin;
         public Vector3 direction;
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float distance) { return origin + direction * distance; }
     }
 
     public struct RaycastHit
@@ -231,6 +228,5 @@ namespace UnityEngine
             return found;
         }
 
-        internal static void Reset() { touching.Clear(); }
     }
 }

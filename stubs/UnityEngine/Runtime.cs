@@ -24,7 +24,6 @@ namespace UnityEngine
             unscaledTime += dt;
             frameCount++;
         }
-        internal static void Reset() { timeScale = 1f; deltaTime = unscaledDeltaTime = time = unscaledTime = 0; frameCount = 0; }
     }
 
     public static class Debug
@@ -170,7 +169,6 @@ namespace UnityEngine
                 current.Add(new Touch { position = finger.Value, phase = TouchPhase.Moved });
             }
         }
-        internal static void Reset() { current.Clear(); keys.Clear(); finger = null; ended = false; }
     }
 
     public static class PlayerPrefs
@@ -215,7 +213,6 @@ namespace UnityEngine
         {
             return data.TryGetValue(key, out string v) && v.StartsWith("s:") ? v.Substring(2) : defaultValue;
         }
-        public static bool HasKey(string key) { return data.ContainsKey(key); }
         public static void DeleteAll() { data.Clear(); Save(); }
         public static void Save()
         {
@@ -231,14 +228,11 @@ namespace UnityEngine
             foreach (KeyValuePair<string, string> kv in data) all[kv.Key] = kv.Value.Substring(2);
             return all;
         }
-        /// <summary>Forgets what is in memory, so the next read comes from the file again.</summary>
-        public static void Reload() { values = null; }
     }
 
     public class TextAsset : Object
     {
         public string text { get; internal set; }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
     }
 
     public static class Resources
