@@ -109,10 +109,5 @@ namespace Host
             Add<BossEventArea>(area, a => { a.boss = boss; a.bossCharacter = bossChara; });
             return root;
         }
-
-        public static void RegisterPrefabs()
-        {
-            MainGamePrefabs.Register();
-        }
     }
 }

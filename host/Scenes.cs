@@ -12,7 +12,7 @@ namespace Host
             Engine.RegisterScene("09StageCreate", 2, StageCreateScene.Build);
             Resources.RegisterArt("Sounds/", path => new AudioClip());
             TitleScene.RegisterPrefabs();
-            MainGameScene.RegisterPrefabs();
+            MainGamePrefabs.Register();
             StageCreateScene.RegisterPrefabs();
         }
     }

@@ -26,7 +26,6 @@ namespace UnityEngine
         public static Action<string> Output = Console.WriteLine;
         public static void Notice(string text) { Output(text); }
 
-        internal static bool buildingScene { get { return building > 0; } }
 
         public static void RegisterScene(string name, int index, Action build)
         {
@@ -44,13 +43,7 @@ namespace UnityEngine
         {
             if (prefabs.TryGetValue(path, out GameObject p)) return p;
             if (!prefabBuilders.TryGetValue(path, out Func<GameObject> build)) return null;
-            bool was = buildingPrefab;
-            buildingPrefab = true;
-            building++;
-            try { p = build(); }
-            finally { building--; buildingPrefab = was; }
-            prefabs[path] = p;
-            return p;
+            return prefabs[path] = BuildTemplate(build);
         }
 
         /// <summary>Builds a prefab-like template in code (not in the scene; Instantiate makes live copies).</summary>
@@ -156,7 +149,7 @@ namespace UnityEngine
 
         static object Call(Behaviour b, string name)
         {
-            if (!(b is MonoBehaviour mb)) { SendToStandIn(b, name); return null; }
+            if (!(b is MonoBehaviour mb)) return null;
             MethodInfo m = FindMessage(b.GetType(), name, null);
             if (m == null || m.GetParameters().Length != 0) return null;
             object result;
@@ -165,7 +158,6 @@ namespace UnityEngine
             if (result is IEnumerator routine) mb.StartCoroutine(routine);
             return result;
         }
-        static void SendToStandIn(Behaviour b, string name) { }
 
         // ---- frame loop ----
         public static void Frame(float dt)

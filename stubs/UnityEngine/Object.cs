@@ -35,6 +35,7 @@ namespace UnityEngine
             Object copy = Engine.Clone(original, t => { t.position = position; t.rotation = rotation; });
             return copy;
         }
+
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
 
         public static void Destroy(Object obj) { Engine.Destroy(obj, 0); }

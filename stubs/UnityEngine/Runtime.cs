@@ -83,7 +83,6 @@ namespace UnityEngine
         public static void LoadLevel(string name) { LoadLevel(Engine.SceneIndex(name)); }
         public static void LoadLevel(int index) { queue(index, false); }
         public static AsyncOperation LoadLevelAsync(string name) { return queue(Engine.SceneIndex(name), false); }
-        public static AsyncOperation LoadLevelAsync(int index) { return queue(index, false); }
         public static AsyncOperation LoadLevelAdditiveAsync(string name) { return queue(Engine.SceneIndex(name), true); }
 
         static AsyncOperation queue(int index, bool additive)
@@ -95,7 +94,6 @@ namespace UnityEngine
         }
 
         public static bool CanStreamedLevelBeLoaded(string name) { return Engine.HasScene(name); }
-        public static bool CanStreamedLevelBeLoaded(int index) { return Engine.HasScene(index); }
 
         public static void OpenURL(string url) { Engine.Notice("OpenURL: " + url); }
     }
@@ -258,7 +256,6 @@ namespace UnityEngine
                 if (path.StartsWith(kv.Key)) { Object o = kv.Value(path); o.name = Path.GetFileName(path); return o; }
             return null;
         }
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1 }; }
     }
 
