@@ -93,11 +93,13 @@ namespace Host
             }
         }
 
-        /// <summary>A name, a name without its "(Clone)", or a path a/b/c; active objects first.</summary>
+        /// <summary>A name, a name without its "(Clone)", or a path a/b/c, with [N] for the Nth active match; active objects first.</summary>
         public static GameObject Find(string spec, bool mustBeActive)
         {
             GameObject found = null;
-            string[] parts = spec.Split('/');
+            int nth = 1, bracket = spec.EndsWith("]") ? spec.LastIndexOf('[') : -1;
+            if (bracket > 0) nth = int.Parse(spec.Substring(bracket + 1, spec.Length - bracket - 2));
+            string[] parts = (bracket > 0 ? spec.Substring(0, bracket) : spec).Split('/');
             foreach (GameObject go in Engine.AllObjects())
             {
                 if (!Matches(go, parts[parts.Length - 1])) continue;
@@ -105,8 +107,8 @@ namespace Host
                 bool ok = true;
                 for (int k = parts.Length - 2; k >= 0 && ok; k--) { t = t.parent; ok = t != null && Matches(t.gameObject, parts[k]); }
                 if (!ok) continue;
-                if (go.activeInHierarchy) return go;
-                if (found == null) found = go;
+                if (go.activeInHierarchy && --nth == 0) return go;
+                if (found == null && !go.activeInHierarchy) found = go;
             }
             if (found == null) throw new ArgumentException("no object " + spec);
             if (mustBeActive) throw new ArgumentException(spec + " is not active");

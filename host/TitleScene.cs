@@ -161,6 +161,7 @@ namespace Host
                 c.tweenScale = Add<TweenScale>(go, t => { t.enabled = false; t.from = Vector3.one; t.to = Vector3.one * 1.2f; t.duration = 0.3f; });
                 c.openEffect = Inactive(Obj("OpenEffect", go.transform));
                 c.openEffectParticle = Add<ParticleSystem>(Obj("OpenParticle", go.transform));
+                c.tapLock();   // the scene's start state: AreaSymbolObj or the open event unlocks it
             });
         }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -87,10 +88,15 @@ namespace Tests
             Assert.Contains("UI_LoadingGamePanel(Clone)", output);
             Assert.Contains("LastPlayAreaIndex = 0", output);
             Assert.Contains("StageGroup active", output);
-            // a locked box does nothing
-            string locked = Run(new HostRun(), "touch " + xy, "send StageSelectPanel OnPress true", "untouch",
+            // a locked box does nothing, with input unlocked
+            string locked = Run(Played(("stage_00-02", 0)), "touch " + xy, "send StageSelectPanel OnPress true", "untouch",
                 "send StageSelectPanel OnPress false", "frames 5", "tree SelectUI");
             Assert.DoesNotContain("UI_LoadingGamePanel", locked);
+            // the boss coin stays locked until all gems are in and the boss key is past 1; open, it starts the boss stage
+            string[] tapCoin = { "touch 608 304", "send StageSelectPanel OnPress true", "untouch", "send StageSelectPanel OnPress false", "wait 2.5", "show StageLabel" };
+            Assert.Contains("no object StageLabel", Run(Played(("stage_00-00", 4), ("stage_00-01", 4)), tapCoin));
+            (string, object)[] allGems = Enumerable.Range(0, 15).Select(i => ("stage_00-" + i / 10 + i % 10, (object)4)).Append(("stage_00-15", 2)).ToArray();
+            Assert.Contains("text \"Boss Stage\"", Run(Played(allGems), tapCoin));
         }
 
         [Fact]
@@ -119,11 +125,13 @@ namespace Tests
         [Fact]
         public void StageTutorialWindowSlidesInAndUnlocksInput()
         {
-            string output = new HostRun().Run(Concat(ToStageSelect, new[] { "show StageTutorial", "send StageSelectPanel stageTutorialOpenWindow",
-                "wait 0.6", "show StageTutorialMask", "touch 400 100", "send StageSelectPanel OnPress true", "frames 1" }));
+            // the first box, at 212 232: nothing before the tutorial, its stage after
+            string[] tapFirst = { "touch 212 232", "send StageSelectPanel OnPress true", "untouch", "send StageSelectPanel OnPress false", "wait 2.5", "show StageGroup" };
+            Assert.Contains("no object StageGroup", Run(new HostRun(), tapFirst));
+            string output = Run(new HostRun(), Concat(new[] { "show StageTutorial", "send StageTutorial OnClick", "wait 0.6", "show StageTutorialMask" }, tapFirst));
             Assert.Contains("StageTutorial active", output);
             Assert.Contains("StageTutorialMask active", output);
-            Assert.Contains("sent OnPress to StageSelectPanel", output);
+            Assert.Contains("StageGroup active", output);
         }
 
         [Fact]

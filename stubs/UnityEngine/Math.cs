@@ -354,12 +354,12 @@ namespace UnityEngine
         static string NoNegZero(string s) => s.TrimStart('-').Trim('0', '.').Length == 0 ? s.TrimStart('-') : s;
     }
 
-    // Deterministic: fixed seed 12345 until InitState is called.
+    // Seeded from the clock at start, as Unity seeds it on each launch, until InitState is called.
     public static class Random
     {
         static uint s0, s1, s2, s3;
 
-        static Random() { InitState(12345); }
+        static Random() { InitState((int)DateTime.Now.Ticks); }
 
         public static void InitState(int seed)
         {
