@@ -15,6 +15,13 @@ namespace Tests
             "frames 80", "send TouchArea OnPress true", "frames 2", "send TouchArea OnPress false", "frames 200" };
 
         static HostRun Stage(string stage) { HostRun run = new HostRun(); if (stage != null) run.Env["GAME_STAGE"] = stage; return run; }
+        static HostRun MyStage(string csv)
+        {
+            HostRun run = Stage("0,1,2");                                // my stage: <persistent>/CSV/0102.csv
+            Directory.CreateDirectory(Path.Combine(run.DataPath, "CSV"));
+            File.WriteAllText(Path.Combine(run.DataPath, "CSV", "0102.csv"), csv);
+            return run;
+        }
         static string[] Cmds(params object[] parts) { return parts.SelectMany(p => p as string[] ?? new[] { (string)p }).ToArray(); }
         static int Count(string output, string text) { return Regex.Matches(output, Regex.Escape(text)).Count; }
 
@@ -152,12 +159,15 @@ namespace Tests
         public void EffectsAndJumpPointsGoAway()
         {
             string o = Stage("0,1").Run(Cmds(Start, "frames 60", "send TouchArea OnPress true", "frames 2", "send TouchArea OnPress false",
-                "show JumpEffect", "show JumpPoint", "frames 70", "show JumpEffect", "frames 150", "show JumpPoint",
-                "send Bokan OnBecameInvisible", "send Bokan OnBecameVisible"));
+                "show JumpEffect", "show JumpPoint", "frames 70", "show JumpEffect", "frames 150", "show JumpPoint"));
             Assert.Contains("JumpEffect(Clone) active", o);
             Assert.Contains("no object JumpEffect", o);
             Assert.Contains("no object JumpPoint", o);
-            Assert.Contains("sent OnBecameVisible to Bokan(Clone)", o);
+            // an enemy out of view (EnabledCheck) stops falling, and falls again in view
+            o = MyStage("Bokan,8,6,0,0").Run("load 01MainGame", "frames 1", "send Bokan OnBecameInvisible", "frames 20", "show Bokan",
+                "send Bokan OnBecameVisible", "frames 20", "show Bokan");
+            Assert.Contains("Bokan(Clone) active position (8.0, 6.0, 0.0)", o);
+            Assert.Contains("Bokan(Clone) active position (8.0, 5.4, 0.0)", o);
         }
 
         [Theory]
@@ -191,10 +201,7 @@ namespace Tests
         [InlineData("Toge,17", "SE_HitEnemy", "TouchArea inactive")]   // invincible: damage
         public void StompOrDamage(string enemy, string sound, string touch)
         {
-            HostRun run = Stage("0,1,2");                                // my stage: <persistent>/CSV/0102.csv
-            Directory.CreateDirectory(Path.Combine(run.DataPath, "CSV"));
-            File.WriteAllText(Path.Combine(run.DataPath, "CSV", "0102.csv"),
-                string.Join("\n", Enumerable.Range(0, 61).Select(x => "block," + x + ",0,0,0")) + "\n" + enemy + ",1,0,0");
+            HostRun run = MyStage(string.Join("\n", Enumerable.Range(0, 61).Select(x => "block," + x + ",0,0,0")) + "\n" + enemy + ",1,0,0");
             string o = run.Run(Cmds(Start, "frames 70", "send TouchArea OnPress true", "frames 2", "send TouchArea OnPress false",
                 "frames 200", "show TouchArea"));
             Assert.Contains(sound, o);

@@ -10,14 +10,18 @@ namespace Tests
         public void LaunchMakesSystemOnceShowsTitleAndCirclesCamera()
         {
             string output = new HostRun().Prefs(("LastPlayAreaIndex", 1)).Run(
-                "show MainCamera", "frames 60", "show MainCamera", "tree UIRoot/SelectUI",
-                "load 00Title", "tree System");
+                "show MainCamera", "frames 60", "show MainCamera", "tree UIRoot/SelectUI");
             Assert.Contains("GoogleIAB: init", output);
             Assert.Contains("UI_TitlePanel(Clone)", output);
-            Assert.Single(Regex.Matches(output, "^System\\(Clone\\)", RegexOptions.Multiline));
             MatchCollection cams = Regex.Matches(output, @"MainCamera active position \(([-0-9.]+), [-0-9.]+, ([-0-9.]+)\)");
             Assert.Equal("12.0", cams[0].Groups[1].Value);      // area 1 at x 12, circled around it
             Assert.NotEqual(cams[0].Groups[1].Value, cams[1].Groups[1].Value);
+            // stage select, a stage, home from its pause window: still one System
+            output = new HostRun().Prefs(("StageTutorial", 1), ("CharaTutorial", 1)).Run("send GameStartButton OnClick", "wait 3",
+                "touch 212 232", "send StageSelectPanel OnPress true", "untouch", "send StageSelectPanel OnPress false", "wait 2.5",
+                "frames 160", "send ReadyGo readyGoEvent", "send PauseButton OnClick", "send BackHomeButton OnClick", "wait 3", "tree");
+            Assert.Contains("sent OnClick to BackHomeButton", output);
+            Assert.Single(Regex.Matches(output, "^System\\(Clone\\)", RegexOptions.Multiline));
         }
 
         [Fact]
