@@ -19,6 +19,12 @@ namespace Tests
             return run.Run(Concat(ToStageSelect, commands));
         }
 
+        // A tap at a screen point: finger down with the panel's press, then up with its release.
+        static string[] Tap(string xy, params string[] then)
+        {
+            return Concat(new[] { "touch " + xy, "send StageSelectPanel OnPress true", "untouch", "send StageSelectPanel OnPress false" }, then);
+        }
+
         static string[] Concat(string[] a, string[] b)
         {
             string[] all = new string[a.Length + b.Length];
@@ -89,11 +95,10 @@ namespace Tests
             Assert.Contains("LastPlayAreaIndex = 0", output);
             Assert.Contains("StageGroup active", output);
             // a locked box does nothing, with input unlocked
-            string locked = Run(Played(("stage_00-02", 0)), "touch " + xy, "send StageSelectPanel OnPress true", "untouch",
-                "send StageSelectPanel OnPress false", "frames 5", "tree SelectUI");
+            string locked = Run(Played(("stage_00-02", 0)), Tap(xy, "frames 5", "tree SelectUI"));
             Assert.DoesNotContain("UI_LoadingGamePanel", locked);
-            // the boss coin stays locked until all gems are in and the boss key is past 1; open, it starts the boss stage
-            string[] tapCoin = { "touch 608 304", "send StageSelectPanel OnPress true", "untouch", "send StageSelectPanel OnPress false", "wait 2.5", "show StageLabel" };
+            // the boss coin stays locked until all gems are in and its open event has run (boss key 2); open, it starts the boss stage
+            string[] tapCoin = Tap("608 304", "wait 2.5", "show StageLabel");
             Assert.Contains("no object StageLabel", Run(Played(("stage_00-00", 4), ("stage_00-01", 4)), tapCoin));
             (string, object)[] allGems = Enumerable.Range(0, 15).Select(i => ("stage_00-" + i / 10 + i % 10, (object)4)).Append(("stage_00-15", 2)).ToArray();
             Assert.Contains("text \"Boss Stage\"", Run(Played(allGems), tapCoin));
@@ -126,7 +131,7 @@ namespace Tests
         public void StageTutorialWindowSlidesInAndUnlocksInput()
         {
             // the first box, at 212 232: nothing before the tutorial, its stage after
-            string[] tapFirst = { "touch 212 232", "send StageSelectPanel OnPress true", "untouch", "send StageSelectPanel OnPress false", "wait 2.5", "show StageGroup" };
+            string[] tapFirst = Tap("212 232", "wait 2.5", "show StageGroup");
             Assert.Contains("no object StageGroup", Run(new HostRun(), tapFirst));
             string output = Run(new HostRun(), Concat(new[] { "show StageTutorial", "send StageTutorial OnClick", "wait 0.6", "show StageTutorialMask" }, tapFirst));
             Assert.Contains("StageTutorial active", output);
