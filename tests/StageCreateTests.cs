@@ -82,11 +82,13 @@ namespace Tests
         {
             string output = Run("send LoadButton OnClick", "show TitleLabel");
             Assert.Contains("text \"セーブデータがありません。\"", output);
-            output = Run(WithCsv("0213", "blockLeft,5,1.5,0,0\nBokan,7,2,0,0"), Tap(9, 2).Concat("send LoadButton OnClick", "tree StageList",
-                "send LoadListStageButton OnClick", "show TitleLabel", "send OKButton OnClick", "frames 1", "show TitleLabel", "tree StageGroup", "show blockLeft"));
+            HostRun two = WithCsv("0213", "Coin,5,2.5,0,0");      // the second saved stage, 03-05, is the one loaded
+            File.WriteAllText(Path.Combine(two.DataPath, "CSV", "0305.csv"), "blockLeft,5,1.5,0,0\nBokan,7,2,0,0");
+            output = Run(two, Tap(9, 2).Concat("send LoadButton OnClick", "tree StageList",
+                "send LoadListStageButton[2] OnClick", "show TitleLabel", "send OKButton OnClick", "frames 1", "show TitleLabel", "tree StageGroup", "show blockLeft"));
             Assert.Contains("LoadListStageButton(Clone)\n      Label \"02-13\"", output.Replace("\r", ""));
             Assert.Contains("text \"現在の作成は破棄します。\"", output);
-            Assert.Contains("text \"2-13 をロードしました。\"", output);
+            Assert.Contains("text \"3-5 をロードしました。\"", output);
             Assert.Contains("StageGroup\n  blockLeft\n    Check\n  Bokan\n    Check", output.Replace("\r", ""));
             Assert.Contains("blockLeft active position (5.0, 1.5, 0.0)", output);
             output = Run("send LoadRegularButton OnClick", "send RegularArea02 OnClick", "send RegularStage03 OnClick", "send OKButton OnClick", "show TitleLabel", "tree StageGroup");
