@@ -35,7 +35,7 @@ namespace Tests
         {
             string o = Run(New(("coin", 90)), ToGacha, Pull, new[] { "show GachaMessageLabel", "send DebugPlusCoinButton OnClick" }, Pull,
                 new[] { "send GachaMachine playEvent", "send GachaMachine playEvent2", "wait 4", "show GetCharaName", "show GachaNewIcon", "show SelectCharaNameLabel",
-                    "show GachaCount", "send GetCharaWindow OnClick", "show GachaTitle", "prefs" });
+                    "show GachaCount", "send GetCharaWindow OnClick", "show GachaTitle", "show CoinCount", "prefs" });
             Assert.Contains("Not enough coins!", o);
             int drawn = int.Parse(Pref(o, "selectCharaIndex"));
             Assert.InRange(drawn, 1, 49);
@@ -48,6 +48,7 @@ namespace Tests
             Assert.Contains("GachaNewIcon active", o);
             Assert.Contains("Audio SE: plays SE_WhiteOut", o);
             Assert.Contains("GachaTitle active", o);
+            Assert.Matches("CoinCount .*text \"×990\"", o);    // the counter rolled to the coins left
         }
 
         [Fact]

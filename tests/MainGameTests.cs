@@ -35,6 +35,12 @@ namespace Tests
             Assert.Equal(4, Count(o, "StageSet00(Clone)"));          // 13 units a set up to x 39
             Assert.Equal(1, Count(o, "Set (inactive)"));             // the one the ActiveArea has not reached
             Assert.Contains("GoalArea(Clone) active position (39.0, 0.0, 0.0)", o);
+            // CRLF lines and a last newline, read in a comma-decimal locale
+            HostRun crlf = MyStage("blockLeft,5,1.5,0,0\r\nBokan,7,2,0,0\r\n");
+            crlf.Env["LANG"] = "de_DE.UTF-8";
+            o = crlf.Run("load 01MainGame", "frames 2", "show blockLeft", "show GoalArea");
+            Assert.Contains("blockLeft(Clone) active position (5.0, 1.5, 0.0)", o);
+            Assert.Contains("GoalArea(Clone) active position (7.0, 2.0, 0.0)", o);
         }
 
         [Fact]
@@ -71,7 +77,7 @@ namespace Tests
         {
             string o = Stage("0,1").Run(Cmds(Start, Taps, "show BonusCoinCount", "show NextGachaCount", "send BonusBox playEvent", "frames 30",
                 "show BonusMessage", "frames 200", "show NextButton", "show MovieButton", "send TimePresent_Open OnClick", "frames 60",
-                "show MessageLabel", "show NextPresentCoinTime", "prefs", "send NextOn OnClick", "frames 60", "show StageGroup", "prefs"));
+                "show MessageLabel", "show CoinCount", "show NextPresentCoinTime", "prefs", "send NextOn OnClick", "frames 60", "show StageGroup", "prefs"));
             Assert.Contains("stage_00-01 = 3", o);
             Assert.Contains("text \"50\"", o);
             Assert.Contains("text \"49\"", o);                       // coins still missing for the gacha
@@ -80,6 +86,7 @@ namespace Tests
             Assert.Contains("MovieButton inactive", o);              // no ad video here
             Assert.Contains("Time bonus!\\n20 coins!", o);
             Assert.Contains("text \"0:59:", o);
+            Assert.Matches("CoinCount .*text \"71\"", o);          // the counter rolled up to the bonus
             Assert.Contains("no object StageGroup", o);              // back at 00Title
             Assert.Contains("coin = 71", o);
         }
@@ -206,6 +213,25 @@ namespace Tests
                 "frames 200", "show TouchArea"));
             Assert.Contains(sound, o);
             Assert.Contains(touch, o);
+        }
+    }
+
+    // In-process: the sound state behind the pause window's switches.
+    [Collection("in-process engine")]
+    public class MainGameSoundTests
+    {
+        [Fact]
+        public void SeSwitchAlsoMutesTheLoopingSe_InProcess()
+        {
+            System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", new HostRun().DataPath);
+            Host.Shell shell = new Host.Shell(line => { });
+            shell.Start();
+            MainGame_Master.setStageIndex(0, 1);
+            foreach (string c in new[] { "load 01MainGame", "frames 160", "send ReadyGo readyGoEvent", "frames 30", "send PauseButton OnClick", "send SEOnButton OnClick" })
+                shell.Execute(c);
+            Assert.True(Host.Shell.Find("SE_Loop", false).GetComponent<UnityEngine.AudioSource>().mute);
+            shell.Execute("send SEOffButton OnClick");
+            shell.Execute("send PlayButton OnClick");    // sound on and unpaused for the next in-process test
         }
     }
 }

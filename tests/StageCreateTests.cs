@@ -2,6 +2,7 @@
 // The main camera shows 48 pixels a unit: touch 48*x, 48*y is world x, y (a cell's row y is y..y+1).
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -75,6 +76,11 @@ namespace Tests
             Assert.Contains("text \"プレイしますか？(02-13)\"", output);
             Assert.Equal("Coin,5,2.5,0,0", File.ReadAllText(Path.Combine(host.DataPath, "CSV", "0213.csv")));
             Assert.Matches("Coin\\(Clone\\) \\w+ position \\(5\\.0, 2\\.5, 0\\.0\\)", output);    // 01MainGame built the saved stage
+            // asked to overwrite 02-13, then another saved slot chosen: it asks again
+            File.WriteAllText(Path.Combine(host.DataPath, "CSV", "0305.csv"), "Bokan,7,2,0,0");
+            output = Run(host, place.Concat(save, new[] { "send SaveArea03 OnClick", "send SaveStage05 OnClick", "send OKButton OnClick", "show TitleLabel" }));
+            Assert.EndsWith("text \"上書きしていいですか？\"", output.Trim());
+            Assert.Equal("Bokan,7,2,0,0", File.ReadAllText(Path.Combine(host.DataPath, "CSV", "0305.csv")));
         }
 
         [Fact]
@@ -84,9 +90,12 @@ namespace Tests
             Assert.Contains("text \"セーブデータがありません。\"", output);
             HostRun two = WithCsv("0213", "Coin,5,2.5,0,0");      // the second saved stage, 03-05, is the one loaded
             File.WriteAllText(Path.Combine(two.DataPath, "CSV", "0305.csv"), "blockLeft,5,1.5,0,0\nBokan,7,2,0,0");
-            output = Run(two, Tap(9, 2).Concat("send LoadButton OnClick", "tree StageList",
+            two.Env["LANG"] = "de_DE.UTF-8";     // read the same in a comma-decimal locale
+            output = Run(two, Tap(9, 2).Concat("send LoadButton OnClick", "show LoadListStageButton[2]", "send CancelButton OnClick",
+                "send LoadButton OnClick", "frames 1", "show LoadListStageButton[2]", "tree StageList",
                 "send LoadListStageButton[2] OnClick", "show TitleLabel", "send OKButton OnClick", "frames 1", "show TitleLabel", "tree StageGroup", "show blockLeft"));
             Assert.Contains("LoadListStageButton(Clone)\n      Label \"02-13\"", output.Replace("\r", ""));
+            Assert.Equal(2, Regex.Matches(output, @"LoadListStageButton\(Clone\) active position \(-880\.0,").Count);   // reopened: no gap for the old buttons
             Assert.Contains("text \"現在の作成は破棄します。\"", output);
             Assert.Contains("text \"3-5 をロードしました。\"", output);
             Assert.Contains("StageGroup\n  blockLeft\n    Check\n  Bokan\n    Check", output.Replace("\r", ""));
@@ -114,12 +123,12 @@ namespace Tests
         public void VertexColorColoursItsMeshVertices()
         {
             GameObject go = new GameObject("VertexColorTest");
-            Mesh mesh = new Mesh { vertices = new Vector3[3], colors = new Color[3] };
+            Mesh mesh = new Mesh { vertices = new Vector3[3] };    // no colours stored yet
             go.AddComponent<MeshFilter>().mesh = mesh;
             VertexColor v = go.AddComponent<VertexColor>();
             v.vertexColor = Color.red;
             typeof(VertexColor).GetMethod("Start", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
-            Assert.All(mesh.colors, c => Assert.Equal(Color.red, c));
+            Assert.Equal(new[] { Color.red, Color.red, Color.red }, mesh.colors);
             Object.Destroy(go);
         }
 
@@ -136,6 +145,7 @@ namespace Tests
         public void SavedLinesAreNameXYZRotationOnePerObject()
         {
             HostRun host = new HostRun();
+            host.Env["LANG"] = "de_DE.UTF-8";    // a comma-decimal locale writes the same file
             Run(host, Tap(3, 1).Concat(Tap(4, 1), new[] { "send SelectObjButton OnClick", "send Select_HToge OnClick" }, Tap(8, 3),
                 new[] { "send SaveButton OnClick", "send OKButton OnClick" }));
             Assert.Equal("blockTopLeft,3,1.5,0,0\nblockTopRight,4,1.5,0,0\nHToge,8,3,0,0",

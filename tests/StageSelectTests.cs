@@ -125,6 +125,11 @@ namespace Tests
                 "wait 1.5", "show UI_OpenAreaMessage/MessageObj/Message", "send UI_OpenAreaMessage OnClick", "wait 1", "show CharacterSelect");
             Assert.Contains("All areas cleared!", last);
             Assert.Contains("CharacterSelect active", last);
+            // the last area's boss cleared: no next area to open, input comes back
+            string end = Run(Played(("stage_00-15", 4), ("stage_01-15", 4), ("stage_02-15", 4), ("stage_03-15", 4), ("stage_04-15", 3), ("LastPlayAreaIndex", 4)),
+                "show CharacterSelect", "prefs");
+            Assert.Contains("CharacterSelect active", end);
+            Assert.Contains("LastPlayAreaIndex = 4", end);
         }
 
         [Fact]

@@ -248,7 +248,7 @@ public class SelectUI_Master : MonoBehaviour
             return false;
         }
 
-        camMoveCompleteAction = StageSelectPanel._stageSelectPanel.onStartActive;
+        camMoveCompleteAction = delegate (int areaIndex) { completeAction(); };
 
         setCamMove(stageCamPos, stageCamLookTarget, 1.5f);
 

@@ -109,6 +109,11 @@ public class StageSelectBox : MonoBehaviour
         }
         else
         {
+            if (isHard)
+            {
+                dataKey += "_hard";
+            }
+
             clearType = PlayerPrefs.GetInt(dataKey, 1);
         }
 

@@ -224,6 +224,7 @@ public class AdController : MonoBehaviour
         if (interstitial != null)
         {
             interstitial.Destroy();
+            interstitial = null;
         }
     }
 

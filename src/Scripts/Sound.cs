@@ -86,6 +86,7 @@ public class Sound : MonoBehaviour
 
         //音量調整
         float volume = PlayerPrefs.GetFloat("BGM_Volume", 1f);
+        bgm.volume = 0f;
         iTween.AudioTo(soundObj, iTween.Hash("audiosource", bgm, "volume", volume, "time", fadeTime, "easetype", iTween.EaseType.easeInQuad));
     }
     
@@ -218,7 +219,7 @@ public class Sound : MonoBehaviour
     //SEオンオフ
     public static bool switchSE()
     {
-        se.mute = !se.mute;
+        se_loop.mute = se.mute = !se.mute;
         if (se.mute == true)
         {
             PlayerPrefs.SetInt("SE", 0);

@@ -172,7 +172,7 @@ public class SystemEvent : MonoBehaviour
     {
         string aString = SystemInfo.operatingSystem;
 
-        aString = aString.Split('.')[0];
+        aString = aString.Split('.', '/')[0].Trim();
         string[] plforms = aString.Split(' ');
 
         aString = plforms[plforms.Length - 1];

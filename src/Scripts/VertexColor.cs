@@ -8,9 +8,9 @@
 
      mesh.normals = mesh.vertices;
 
-     Color[] vertexColors = mesh.colors;
+     Color[] vertexColors = new Color[mesh.vertices.Length];
 
-     for(int i=0; i<mesh.colors.Length; i++){
+     for(int i=0; i<vertexColors.Length; i++){
          vertexColors[i] = vertexColor;
      }
 

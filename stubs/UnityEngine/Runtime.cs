@@ -172,6 +172,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, string> values;
+        static string valuesFile;
 
         static string file { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
 
@@ -179,8 +180,9 @@ namespace UnityEngine
         {
             get
             {
-                if (values != null) return values;
+                if (values != null && valuesFile == file) return values;    // read again when GAME_DATA_PATH names another folder
                 values = new Dictionary<string, string>();
+                valuesFile = file;
                 if (File.Exists(file))
                     foreach (string line in File.ReadAllLines(file))
                     {

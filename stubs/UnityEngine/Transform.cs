@@ -43,6 +43,7 @@ namespace UnityEngine
         public Transform root { get { Transform t = this; while (t.parentRef != null) t = t.parentRef; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
+        public void DetachChildren() { foreach (Transform child in this) child.parent = null; }
         public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
         public Transform Find(string path)

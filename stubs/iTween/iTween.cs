@@ -13,7 +13,7 @@ public class iTween : MonoBehaviour
     Vector3 given;          // the axes named in the hash (hasX/Y/Z), or the amount to add or shake
     bool hasX, hasY, hasZ;
     Vector3 start, end;
-    bool isLocal, ignoreTimeScale, begun, stopped, valueIsInt, valueIsFloat;
+    bool isLocal, ignoreTimeScale, begun, stopped, valueIsFloat;
     float time, delay, elapsed;
     EaseType? easeType;
     LoopType loopType;
@@ -116,8 +116,7 @@ public class iTween : MonoBehaviour
         if (kind == "value")
         {
             object from = args["from"], to = args["to"];
-            valueIsInt = from is int && to is int;
-            valueIsFloat = !valueIsInt && !(from is Vector3);
+            valueIsFloat = !(from is Vector3);
             start = toVector(from);
             end = toVector(to);
         }
@@ -141,7 +140,6 @@ public class iTween : MonoBehaviour
         write(v);
 
         if (kind != "value") callback("onupdate", null);
-        else if (valueIsInt) callback("onupdate", (int)System.MathF.Round(v.x));
         else if (valueIsFloat) callback("onupdate", v.x);
         else callback("onupdate", v);
     }

@@ -72,12 +72,12 @@ public class Gacha : MonoBehaviour {
 			coinCount = PlayerPrefs.GetInt ("coin", 0);
 		} else {
 			coinCount = PlayerPrefs.GetInt ("coin", 0);
-			coinCountTxt.text = (coinCount / 10 == 0 ? " ": string.Empty) + coinCount.ToString ();
+			coinCountTxt.text = "×" + (coinCount / 10 == 0 ? " ": string.Empty) + coinCount.ToString ();
 		}
 	}
 
-	private void coinCountRoll (int value) {
-		coinCountTxt.text = "×" + (coinCount / 10 == 0 ? " ": string.Empty) + value.ToString ();
+	private void coinCountRoll (float value) {
+		coinCountTxt.text = "×" + (coinCount / 10 == 0 ? " ": string.Empty) + ((int)value).ToString ();
 	}
 
 	public void gachaPlayReset () {

@@ -467,6 +467,7 @@ public class CharacterSelect : MonoBehaviour
                 facebook();
                 break;
         }
+        Destroy(tex);
         tex = null;
         pngData = null;
         GC.Collect();

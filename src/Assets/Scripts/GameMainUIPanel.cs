@@ -116,7 +116,7 @@ public class GameMainUIPanel : MonoBehaviour
   /// </summary>
   void OnApplicationPause(bool pauseStatus)
   {
-    if (pauseButtonObj.activeSelf)
+    if (pauseStatus && pauseButtonObj.activeSelf)
     {
       pauseButtonEvent();
     }
@@ -203,8 +203,8 @@ public class GameMainUIPanel : MonoBehaviour
           stageNumLabel.text = (MainGame_Master.getAreaIndex() + 1).ToString() + "-" + (MainGame_Master.getStageIndex() + 1).ToString();
           stageClearNumberTxt_Tab.text = stageNumLabel.text;
           stageLabel.text = Localization.Get(stageLabelLocalize.key = "MainGameStage");
-          this.stageClearTexLocalize = this.stageClearTxt.GetComponent<UILocalize>() as UILocalize;
-          this.stageClearTxt_Tab.text = Localization.Get(stageClearTexLocalize.key = "MainGameStage");
+          this.stageClearTexLocalize_Tab = this.stageClearTxt_Tab.GetComponent<UILocalize>() as UILocalize;
+          this.stageClearTxt_Tab.text = Localization.Get(stageClearTexLocalize_Tab.key = "MainGameStage");
         }
 
       }
@@ -568,9 +568,9 @@ public class GameMainUIPanel : MonoBehaviour
   /// コイン枚数回転
   /// </summary>
   /// <param name="value">Value.</param>
-  private void coinCountRoll(int value)
+  private void coinCountRoll(float value)
   {
-    coinCountTxt.text = value.ToString();
+    coinCountTxt.text = ((int)value).ToString();
   }
 
   /// <summary>

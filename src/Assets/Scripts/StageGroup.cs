@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class StageGroup : MonoBehaviour {
 
@@ -108,6 +109,11 @@ public class StageGroup : MonoBehaviour {
 
         for (int st = 0; st < b.Length; st++) {
 
+            // 空行（"\r\n"の間、末尾の改行）は飛ばす
+            if (b[st].Length < 2) {
+                continue;
+            }
+
             // 先頭//はデバッグ用ID
             if (b[st].Substring(0, 2) == "//") {
                 // デバック用ID名を取得
@@ -145,10 +151,10 @@ public class StageGroup : MonoBehaviour {
 
             // コインだけは特別にリストに保存
             if ( tex == "Coin") {
-                coinSet.Add(new Vector3(float.Parse(c[1]), float.Parse(c[2]), float.Parse(c[3])));
+                coinSet.Add(new Vector3(float.Parse(c[1], CultureInfo.InvariantCulture), float.Parse(c[2], CultureInfo.InvariantCulture), float.Parse(c[3], CultureInfo.InvariantCulture)));
 
             } else {
-                Transform obj = ((GameObject)Instantiate(list[tex], new Vector3(float.Parse(c[1]), float.Parse(c[2]), float.Parse(c[3])), Quaternion.Euler(new Vector3(0,0, float.Parse(c[4]))))).transform;
+                Transform obj = ((GameObject)Instantiate(list[tex], new Vector3(float.Parse(c[1], CultureInfo.InvariantCulture), float.Parse(c[2], CultureInfo.InvariantCulture), float.Parse(c[3], CultureInfo.InvariantCulture)), Quaternion.Euler(new Vector3(0,0, float.Parse(c[4], CultureInfo.InvariantCulture))))).transform;
                 obj.parent = transform;
 
                 // ゴールエリアの終端(※整数)を探していく

@@ -135,7 +135,7 @@ public class StageSelectPanel : MonoBehaviour {
         bossCoinList[ areaIndex ].setOpenEndActiveAction( inputActive );
         bossCoinList[ areaIndex ].openEvent();
       }
-    } else if( areaIndex < areaSymbolObjList.Length && PlayerPrefs.GetInt( key, 0 ) == 3 ) {
+    } else if( areaIndex < areaSymbolObjList.Length - 1 && PlayerPrefs.GetInt( key, 0 ) == 3 ) {
       ++areaIndex;
       PlayerPrefs.SetInt( "LastPlayAreaIndex", areaIndex );
       isStageEvent = true;

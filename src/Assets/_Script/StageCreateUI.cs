@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 
 public class StageCreateUI : MonoBehaviour
 {
@@ -304,6 +305,7 @@ public class StageCreateUI : MonoBehaviour
 				foreach (Transform n in loadListScrollViewObj.transform) {
 					Destroy (n.gameObject);
 				}
+				loadListScrollViewObj.transform.DetachChildren();
 
 				for(int i = 0;i < path.Length;i++){
 					GameObject obj = NGUITools.AddChild(loadListScrollViewObj,(GameObject)Resources.Load ("UI/LoadListStageButton"));
@@ -375,6 +377,7 @@ public class StageCreateUI : MonoBehaviour
 
 	private void setSaveAreaIndex(int index){
 		areaIndex = index;
+		isSaveUpdate = false;
 
 		for(int i = 0;i < saveAreaButtonBaseList.Length;i++){
 			if(i+1 == index){
@@ -387,6 +390,7 @@ public class StageCreateUI : MonoBehaviour
 
 	private void setSaveStageIndex(int index){
 		stageIndex = index;
+		isSaveUpdate = false;
 
 		for(int i = 0;i < saveStageButtonBaseList.Length;i++){
 			if(i+1 == index){
@@ -596,10 +600,10 @@ public class StageCreateUI : MonoBehaviour
 		foreach(Transform child in stageGroup){
 			string[] tempdata = new string[5];
 			tempdata[0] = child.name;
-			tempdata[1] = child.position.x.ToString();
-			tempdata[2] = child.position.y.ToString();
-			tempdata[3] = child.position.z.ToString();
-			tempdata[4] = child.localRotation.eulerAngles.z.ToString();
+			tempdata[1] = child.position.x.ToString(CultureInfo.InvariantCulture);
+			tempdata[2] = child.position.y.ToString(CultureInfo.InvariantCulture);
+			tempdata[3] = child.position.z.ToString(CultureInfo.InvariantCulture);
+			tempdata[4] = child.localRotation.eulerAngles.z.ToString(CultureInfo.InvariantCulture);
 			csvDatas.Add (tempdata);
 		}
 
@@ -687,11 +691,11 @@ public class StageCreateUI : MonoBehaviour
 
 				if(createLoadList.ContainsKey(name)){
 
-					newObjTransform = ((GameObject)Instantiate(createLoadList[name],new Vector3(float.Parse(spData[1]),float.Parse(spData[2]),float.Parse(spData[3])),Quaternion.Euler(new Vector3(0,0,float.Parse(spData[4]))))).transform;
+					newObjTransform = ((GameObject)Instantiate(createLoadList[name],new Vector3(float.Parse(spData[1], CultureInfo.InvariantCulture),float.Parse(spData[2], CultureInfo.InvariantCulture),float.Parse(spData[3], CultureInfo.InvariantCulture)),Quaternion.Euler(new Vector3(0,0,float.Parse(spData[4], CultureInfo.InvariantCulture))))).transform;
 
 				}else{
 
-					newObjTransform = ((GameObject)Instantiate(Resources.Load("CreateModeObj/Block"),new Vector3(float.Parse(spData[1]),float.Parse(spData[2]),float.Parse(spData[3])),Quaternion.Euler(new Vector3(0,0,float.Parse(spData[4]))))).transform;
+					newObjTransform = ((GameObject)Instantiate(Resources.Load("CreateModeObj/Block"),new Vector3(float.Parse(spData[1], CultureInfo.InvariantCulture),float.Parse(spData[2], CultureInfo.InvariantCulture),float.Parse(spData[3], CultureInfo.InvariantCulture)),Quaternion.Euler(new Vector3(0,0,float.Parse(spData[4], CultureInfo.InvariantCulture))))).transform;
 					newObjTransform.GetComponent<MeshFilter>().mesh = blockMeshList[name];
 				}
 				newObjTransform.name = name;

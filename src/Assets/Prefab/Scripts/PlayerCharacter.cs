@@ -109,6 +109,7 @@ public class PlayerCharacter : MonoBehaviour{
 		this.jumpPow = jumpPow;
 		this.highJumpPow = highJumpPow;
 		this.highJumpTimeLimit = highJumpTimeLimit;
+		this.flyingPow = flyingPow;
 		this.gravityLimit = gravityLimit;
 		if (rollY_ObjList.Length > 0) {
             rollAngle = Vector3.up;

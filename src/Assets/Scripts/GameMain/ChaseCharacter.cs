@@ -264,7 +264,7 @@ public class ChaseCharacter : MonoBehaviour
             animator.SetBool("Dash", true);
 
             Vector3 playerPos = PlayerCharacter._playerCharacter.transform.position;
-            transform.position = new Vector3(playerPos.x + Random.Range(1.2f, 30.0f), -1.5f, Random.Range(-2, 30) + playerPos.y - 1);
+            transform.position = new Vector3(playerPos.x + Random.Range(1.2f, 30.0f), -1.5f, Random.Range(-2, 30) + playerPos.z - 1);
             transform.rotation = Quaternion.AngleAxis(Random.Range(0, 180), Vector3.up);
             transform.localScale = Vector3.one;
             skinMesh.sharedMesh = endMesh;

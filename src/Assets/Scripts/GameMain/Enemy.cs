@@ -230,6 +230,8 @@ public class Enemy : MonoBehaviour {
             if (isBossEnd)
             {
                 jumpScaleAnim(0.3f);
+                gameObject.layer = 12;
+                isHit = false;
             }
             else
             {
