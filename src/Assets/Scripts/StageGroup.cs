@@ -151,10 +151,10 @@ public class StageGroup : MonoBehaviour {
 
             // コインだけは特別にリストに保存
             if ( tex == "Coin") {
-                coinSet.Add(new Vector3(float.Parse(c[1], CultureInfo.InvariantCulture), float.Parse(c[2], CultureInfo.InvariantCulture), float.Parse(c[3], CultureInfo.InvariantCulture)));
+                coinSet.Add(new Vector3(float.Parse(c[x], CultureInfo.InvariantCulture), float.Parse(c[y], CultureInfo.InvariantCulture), float.Parse(c[z], CultureInfo.InvariantCulture)));
 
             } else {
-                Transform obj = ((GameObject)Instantiate(list[tex], new Vector3(float.Parse(c[1], CultureInfo.InvariantCulture), float.Parse(c[2], CultureInfo.InvariantCulture), float.Parse(c[3], CultureInfo.InvariantCulture)), Quaternion.Euler(new Vector3(0,0, float.Parse(c[4], CultureInfo.InvariantCulture))))).transform;
+                Transform obj = ((GameObject)Instantiate(list[tex], new Vector3(float.Parse(c[x], CultureInfo.InvariantCulture), float.Parse(c[y], CultureInfo.InvariantCulture), float.Parse(c[z], CultureInfo.InvariantCulture)), Quaternion.Euler(new Vector3(0,0, float.Parse(c[r], CultureInfo.InvariantCulture))))).transform;
                 obj.parent = transform;
 
                 // ゴールエリアの終端(※整数)を探していく
@@ -189,7 +189,7 @@ public class StageGroup : MonoBehaviour {
         }
 
         // ランダムにコイン生成
-        for(int i = 0; i < 10; i++) {
+        for(int i = 0; i < MAX_COIN_COUNT; i++) {
 
             if(coinSet.Count != 0) {
                 int  picup = Random.Range(0,coinSet.Count);
@@ -219,8 +219,7 @@ public class StageGroup : MonoBehaviour {
             stageData = (TextAsset)Resources.Load("StageData/0000");
         }
 
-        string text = stageData.text;
-        return text;
+        return stageData.text;
     }
 
     // 各StageのStageSetプレハブにステージオブジェクトを格納、生成

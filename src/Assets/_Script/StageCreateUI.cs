@@ -181,7 +181,7 @@ public class StageCreateUI : MonoBehaviour
 		bMeshList = null;
 		blockNameList = null;
 
-		createObj = createObjList[0];
+		createObj = createObjList[BLOCK];
 	}
 
 	void Update ()
@@ -581,11 +581,11 @@ public class StageCreateUI : MonoBehaviour
 
 
 		string[] s = new string[5];
-		s[type] = (areaIndex/10).ToString();
-		s[x] = (areaIndex%10).ToString();
-		s[y] = (stageIndex/10).ToString();
-		s[z] = (stageIndex%10).ToString();
-		s [r] = ".csv";
+		s[0] = (areaIndex/10).ToString();
+		s[1] = (areaIndex%10).ToString();
+		s[2] = (stageIndex/10).ToString();
+		s[3] = (stageIndex%10).ToString();
+		s [4] = ".csv";
 		string name = string.Join("",s);
 
 
@@ -599,11 +599,11 @@ public class StageCreateUI : MonoBehaviour
 
 		foreach(Transform child in stageGroup){
 			string[] tempdata = new string[5];
-			tempdata[0] = child.name;
-			tempdata[1] = child.position.x.ToString(CultureInfo.InvariantCulture);
-			tempdata[2] = child.position.y.ToString(CultureInfo.InvariantCulture);
-			tempdata[3] = child.position.z.ToString(CultureInfo.InvariantCulture);
-			tempdata[4] = child.localRotation.eulerAngles.z.ToString(CultureInfo.InvariantCulture);
+			tempdata[type] = child.name;
+			tempdata[x] = child.position.x.ToString(CultureInfo.InvariantCulture);
+			tempdata[y] = child.position.y.ToString(CultureInfo.InvariantCulture);
+			tempdata[z] = child.position.z.ToString(CultureInfo.InvariantCulture);
+			tempdata[r] = child.localRotation.eulerAngles.z.ToString(CultureInfo.InvariantCulture);
 			csvDatas.Add (tempdata);
 		}
 
@@ -681,7 +681,7 @@ public class StageCreateUI : MonoBehaviour
 				
 			}else{
 				spData = line.Split(new char[]{','});
-				string name = spData[0];
+				string name = spData[type];
 				if(!createLoadList.ContainsKey(name) && !blockMeshList.ContainsKey(name)) continue;
 				if(!mList.ContainsKey(name)){	
 					mList.Add(name,(GameObject)Resources.Load("CreateModeObj/Block"));
@@ -691,11 +691,11 @@ public class StageCreateUI : MonoBehaviour
 
 				if(createLoadList.ContainsKey(name)){
 
-					newObjTransform = ((GameObject)Instantiate(createLoadList[name],new Vector3(float.Parse(spData[1], CultureInfo.InvariantCulture),float.Parse(spData[2], CultureInfo.InvariantCulture),float.Parse(spData[3], CultureInfo.InvariantCulture)),Quaternion.Euler(new Vector3(0,0,float.Parse(spData[4], CultureInfo.InvariantCulture))))).transform;
+					newObjTransform = ((GameObject)Instantiate(createLoadList[name],new Vector3(float.Parse(spData[x], CultureInfo.InvariantCulture),float.Parse(spData[y], CultureInfo.InvariantCulture),float.Parse(spData[z], CultureInfo.InvariantCulture)),Quaternion.Euler(new Vector3(0,0,float.Parse(spData[r], CultureInfo.InvariantCulture))))).transform;
 
 				}else{
 
-					newObjTransform = ((GameObject)Instantiate(Resources.Load("CreateModeObj/Block"),new Vector3(float.Parse(spData[1], CultureInfo.InvariantCulture),float.Parse(spData[2], CultureInfo.InvariantCulture),float.Parse(spData[3], CultureInfo.InvariantCulture)),Quaternion.Euler(new Vector3(0,0,float.Parse(spData[4], CultureInfo.InvariantCulture))))).transform;
+					newObjTransform = ((GameObject)Instantiate(Resources.Load("CreateModeObj/Block"),new Vector3(float.Parse(spData[x], CultureInfo.InvariantCulture),float.Parse(spData[y], CultureInfo.InvariantCulture),float.Parse(spData[z], CultureInfo.InvariantCulture)),Quaternion.Euler(new Vector3(0,0,float.Parse(spData[r], CultureInfo.InvariantCulture))))).transform;
 					newObjTransform.GetComponent<MeshFilter>().mesh = blockMeshList[name];
 				}
 				newObjTransform.name = name;
@@ -723,11 +723,7 @@ public class StageCreateUI : MonoBehaviour
 		if(tx == null){
 			tx = (TextAsset)Resources.Load("StageData/0000");
 		}
-		string stage = tx.text;
-
-
-
-		return stage;
+		return tx.text;
 	}
 
 	//================================================================
@@ -1019,9 +1015,7 @@ public class StageCreateUI : MonoBehaviour
 	}
 
 	private Vector3 getInputWorldPos(){
-		Vector3 touchPos = Vector3.zero; 
-		touchPos = SystemEvent.screenToWorldPoint (Camera.main, Input.touches [0].position, false);
-		return touchPos;
+		return SystemEvent.screenToWorldPoint (Camera.main, Input.touches [0].position, false);
 	}
 
 	private void checkCreate (Vector3 tapPos)
