@@ -173,7 +173,7 @@ public class GameMainUIPanel : MonoBehaviour
     coinCounterObj.SetActive(false);
     this.getCoinCount = 0;
 
-    stageLabelLocalize = this.stageLabel.GetComponent<UILocalize>() as UILocalize;
+    stageLabelLocalize = this.stageLabel.GetComponent<UILocalize>();
 
     // クリア画面初期化
     {
@@ -194,7 +194,7 @@ public class GameMainUIPanel : MonoBehaviour
           this.stageNumLabel.gameObject.SetActive(false);
           stageLabel.text = Localization.Get(stageLabelLocalize.key = "MainGameBossStage");
           this.stageClearNumberTxt_Tab.gameObject.SetActive(false); ;
-          this.stageClearTexLocalize_Tab = this.stageClearTxt_Tab.GetComponent<UILocalize>() as UILocalize;
+          this.stageClearTexLocalize_Tab = this.stageClearTxt_Tab.GetComponent<UILocalize>();
           this.stageClearTxt_Tab.text = Localization.Get(stageClearTexLocalize_Tab.key = "MainGameBossStage");
         }
         else
@@ -203,7 +203,7 @@ public class GameMainUIPanel : MonoBehaviour
           stageNumLabel.text = (MainGame_Master.getAreaIndex() + 1).ToString() + "-" + (MainGame_Master.getStageIndex() + 1).ToString();
           stageClearNumberTxt_Tab.text = stageNumLabel.text;
           stageLabel.text = Localization.Get(stageLabelLocalize.key = "MainGameStage");
-          this.stageClearTexLocalize_Tab = this.stageClearTxt_Tab.GetComponent<UILocalize>() as UILocalize;
+          this.stageClearTexLocalize_Tab = this.stageClearTxt_Tab.GetComponent<UILocalize>();
           this.stageClearTxt_Tab.text = Localization.Get(stageClearTexLocalize_Tab.key = "MainGameStage");
         }
 
@@ -219,7 +219,7 @@ public class GameMainUIPanel : MonoBehaviour
           this.stageNumLabel.gameObject.SetActive(false);
           stageLabel.text = Localization.Get(stageLabelLocalize.key = "MainGameBossStage");
           this.stageClearNumberTxt.gameObject.SetActive(false); ;
-          this.stageClearTexLocalize = this.stageClearTxt.GetComponent<UILocalize>() as UILocalize;
+          this.stageClearTexLocalize = this.stageClearTxt.GetComponent<UILocalize>();
           this.stageClearTxt.text = Localization.Get(stageClearTexLocalize.key = "MainGameBossClear");
         }
         else
@@ -228,7 +228,7 @@ public class GameMainUIPanel : MonoBehaviour
           stageNumLabel.text = (MainGame_Master.getAreaIndex() + 1).ToString() + "-" + (MainGame_Master.getStageIndex() + 1).ToString();
           stageClearNumberTxt.text = stageNumLabel.text;
           stageLabel.text = Localization.Get(stageLabelLocalize.key = "MainGameStage");
-          this.stageClearTexLocalize = this.stageClearTxt.GetComponent<UILocalize>() as UILocalize;
+          this.stageClearTexLocalize = this.stageClearTxt.GetComponent<UILocalize>();
           this.stageClearTxt.text = Localization.Get(stageClearTexLocalize.key = "MainGameStageClear");
         }
 
@@ -402,9 +402,9 @@ public class GameMainUIPanel : MonoBehaviour
   /// </summary>
   public void switchSeButtonEvent()
   {
-    bool isBGMActive = Sound.switchSE();
+    bool isSEActive = Sound.switchSE();
 
-    if (isBGMActive)
+    if (isSEActive)
     {
       soundSeOnButtonObj.SetActive(true);
       soundSeOffButtonObj.SetActive(false);
@@ -490,7 +490,6 @@ public class GameMainUIPanel : MonoBehaviour
   public void outMessage()
   {
     isMessage = false;
-    this.messageEndTime = 0.0f;
     this.messageEndTime = 0.0f;
 
     // アニメーションアウト
@@ -725,20 +724,20 @@ public class GameMainUIPanel : MonoBehaviour
       clearNextOffButton.SetActive(true);
 
       // ガチャへすすむのみ
-      iTween.MoveFrom(clearButtonList[0], hashMove);
-      clearButtonList[0].SetActive(true);
+      iTween.MoveFrom(clearButtonList[GACHA], hashMove);
+      clearButtonList[GACHA].SetActive(true);
 
       // 終了
       hashMove.Add("oncompletetarget", this.gameObject);
       hashMove.Add("oncomplete", "clearEventEnd");
-      iTween.MoveFrom(clearButtonList[3], hashMove);
-      clearButtonList[3].SetActive(true);
+      iTween.MoveFrom(clearButtonList[NEXT], hashMove);
+      clearButtonList[NEXT].SetActive(true);
     }
     else
     {
       for (int i = 0; i < this.clearButtonList.Length; i++)
       {
-        if (i == 3)
+        if (i == NEXT)
         {
           // ネクストは最後に確認と一緒に登場させる
           yield return new WaitForSeconds(0.9f);
@@ -750,7 +749,7 @@ public class GameMainUIPanel : MonoBehaviour
           iTween.MoveFrom(clearButtonList[i], hashMove);
           clearButtonList[i].SetActive(true);
         }
-        else if (i == 1 && !checkMovieAd())
+        else if (i == MOVIE && !checkMovieAd())
         {
           // 動画広告の場合、リミットがかかっているなら表示スキップ
           continue;

@@ -17,7 +17,7 @@ public class GameStartReadyPanel : MonoBehaviour
   }
 
 	// GameMainUIPanelから 一番最初に既に設定されたキャラに対して引き渡されてます。
-	public void charaCharaLandStart()
+	public void charaLandStart()
 	{
 		isCharaLand = true;
 	}

@@ -126,7 +126,6 @@ public class StageSelectPanel : MonoBehaviour {
     onStageActive( areaIndex );
     CharacterSelect._characterSelect.selectPosReset();
 
-    int stageIndex = MainGame_Master.getStageIndex();
     string key = "stage_" + (areaIndex / 10).ToString() + (areaIndex % 10).ToString() + "-15";
     if( PlayerPrefs.GetInt( key, 0 ) == 1 ) {
       isStageEvent = true;

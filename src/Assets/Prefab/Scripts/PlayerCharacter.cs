@@ -259,7 +259,7 @@ public class PlayerCharacter : MonoBehaviour{
 				} else {
 					animator.SetBool ("Roll", false);
 					animator.SetBool ("Dash", true);
-					GameStartReadyPanel._GameStartReadyPanel.charaCharaLandStart ();
+					GameStartReadyPanel._GameStartReadyPanel.charaLandStart ();
 				}
 				if (tengikuOption != null) {
 					iTween.Stop (tengikuOption);
@@ -336,7 +336,7 @@ public class PlayerCharacter : MonoBehaviour{
 		if (isHighJump) {
 			highJumpTime += Time.deltaTime;
 			if (jumpPoint != null) {
-				jumpPoint.setJumpingTime (Time.deltaTime);
+				jumpPoint.addJumpingTime (Time.deltaTime);
 			}
 			if(highJumpTime < highJumpTimeLimit ) {
 				pVelocity.y += highJumpPow * Time.deltaTime;
@@ -348,7 +348,7 @@ public class PlayerCharacter : MonoBehaviour{
 
 		if (isFlying) {
 			if (jumpPoint != null) {
-				jumpPoint.setJumpingTime (Time.deltaTime);
+				jumpPoint.addJumpingTime (Time.deltaTime);
 
 			}
 			gravity -= Physics.gravity.y * Time.deltaTime;
@@ -649,8 +649,7 @@ public class PlayerCharacter : MonoBehaviour{
 
 	void setChaseCharacter(Vector3 playerPos){
 		if (ChaseCharacter.chaseCharaList.Count < maxChaseCount) {
-			GameObject charaObj = 
-				((GameObject)GameObject.Instantiate(chaseCharaObj,chaseStartPos + new Vector3(Random.Range(0,3),0,Random.Range(-1.5f,1.5f)),Quaternion.Euler(Vector3.zero)));
+			GameObject.Instantiate(chaseCharaObj,chaseStartPos + new Vector3(Random.Range(0,3),0,Random.Range(-1.5f,1.5f)),Quaternion.Euler(Vector3.zero));
 				chaseStartPos = playerPos;
 		}
 	}

@@ -22,7 +22,7 @@ public class JumpPoint : MonoBehaviour
     }
     
     // Adding jump timer
-    public void setJumpingTime(float time)
+    public void addJumpingTime(float time)
     {
         jumpingTime += time;
     }
