@@ -171,8 +171,7 @@ public class Sound : MonoBehaviour
 
     public static void playLoopSE(string sound)
     {
-        AudioClip audioData = (AudioClip)Resources.Load(sound);
-        se_loop.clip = audioData;
+        se_loop.clip = (AudioClip)Resources.Load(sound);
 
         //SEのスイッチ、音量セット
         se_loop.mute = PlayerPrefs.GetInt("SE", 1) == 0;

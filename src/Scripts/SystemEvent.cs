@@ -38,7 +38,7 @@ public class SystemEvent : MonoBehaviour
 
     private static IEnumerator WaitForSecondsIgnoreTimeScale(float pauseTime)
     {
-        float pauseFinishTime = (float)Time.realtimeSinceStartup + pauseTime;
+        float pauseFinishTime = Time.realtimeSinceStartup + pauseTime;
         while (Time.realtimeSinceStartup < pauseFinishTime)
             yield return 0;
     }
@@ -75,7 +75,7 @@ public class SystemEvent : MonoBehaviour
         int DENSITY_MEDIUM = displaymetricsClass.GetStatic<int>("DENSITY_MEDIUM");
         int DENSITY_TV;
 
-        if (getAppVersionName_Android() < 4)
+        if (getAndroidOSVersion() < 4)
         {
             DENSITY_TV = 213;
         }
@@ -123,7 +123,7 @@ public class SystemEvent : MonoBehaviour
         int DENSITY_MEDIUM = displaymetricsClass.GetStatic<int>("DENSITY_MEDIUM");
         int DENSITY_TV;
 
-        if (getAppVersionName_Android() < 4)
+        if (getAndroidOSVersion() < 4)
         {
             DENSITY_TV = 213;
         }
@@ -153,7 +153,7 @@ public class SystemEvent : MonoBehaviour
         int DENSITY_MEDIUM = displaymetricsClass.GetStatic<int>("DENSITY_MEDIUM");
         int DENSITY_TV;
 
-        if (getAppVersionName_Android() < 4)
+        if (getAndroidOSVersion() < 4)
         {
             DENSITY_TV = 213;
         }
@@ -164,11 +164,11 @@ public class SystemEvent : MonoBehaviour
 
         int DENSITY_XHIGH = displaymetricsClass.GetStatic<int>("DENSITY_XHIGH");
 
-        return (float)screenDensity / 160;
+        return (float)screenDensity / DENSITY_DEFAULT;
     }
 
     //Android OSバージョン取得
-    public static int getAppVersionName_Android()
+    public static int getAndroidOSVersion()
     {
         string aString = SystemInfo.operatingSystem;
 
@@ -176,29 +176,19 @@ public class SystemEvent : MonoBehaviour
         string[] plforms = aString.Split(' ');
 
         aString = plforms[plforms.Length - 1];
-        int versionName = int.Parse(aString);
-
-        return versionName;
+        return int.Parse(aString);
     }
 
     //UIへの反映（拡大対応）
     public static Vector2 worldToScreenUIPoint(Transform worldTarget, Camera worldCam, Transform screenUI, Camera uiCam)
     {
-        Vector2 retPos;
-
-        retPos = screenUI.InverseTransformPoint(uiCam.ScreenToWorldPoint(worldCam.WorldToScreenPoint(worldTarget.position)));
-
-        return retPos;
+        return screenUI.InverseTransformPoint(uiCam.ScreenToWorldPoint(worldCam.WorldToScreenPoint(worldTarget.position)));
     }
 
     //UIへの反映（拡大対応）+座標パディング
     public static Vector2 worldToScreenUIPoint(Transform worldTarget, Camera worldCam, Transform screenUI, Camera uiCam, Vector3 posPading)
     {
-        Vector2 retPos;
-
-        retPos = screenUI.InverseTransformPoint(uiCam.ScreenToWorldPoint(worldCam.WorldToScreenPoint(worldTarget.position + posPading)));
-
-        return retPos;
+        return screenUI.InverseTransformPoint(uiCam.ScreenToWorldPoint(worldCam.WorldToScreenPoint(worldTarget.position + posPading)));
     }
 
     //ワールドカメラの座標系からレイキャストへ投げれる用にVector3に格納しなおす
@@ -341,7 +331,7 @@ public class SystemEvent : MonoBehaviour
     }
 
     // パス名からファイル名リスト取得 Get list of file names in the folder
-    public static string[] cgetPersistentDataPathList()
+    public static string[] getPersistentDataPathList()
     {
         return SystemEvent.getPersistentDataPathList(string.Empty, string.Empty);
     }
@@ -439,8 +429,7 @@ public class SystemEvent : MonoBehaviour
     //FileInfoを取得
     public static FileInfo getFile(string filePath)
     {
-        System.IO.FileInfo fi = new System.IO.FileInfo(filePath);
-        return fi;
+        return new System.IO.FileInfo(filePath);
     }
     
 }

@@ -160,26 +160,26 @@ public class Gacha : MonoBehaviour {
 	private int getCharaIndex;
 
 	private void randomCharaGet () {
-		int[] testList = new int[] { 50 };
+		int[] excludeList = new int[] { 50 };
 
 		int presentIndex = PlayerPrefs.GetInt ("selectCharaIndex", 0);
 		getCharaIndex = Random.Range (1, 50);
 
-		bool isTest = false;
-		foreach (int test in testList) {
-			if (getCharaIndex == test) {
-				isTest = true;
+		bool isExcluded = false;
+		foreach (int excludeIndex in excludeList) {
+			if (getCharaIndex == excludeIndex) {
+				isExcluded = true;
 				break;
 			}
 		}
 
-		while (getCharaIndex == presentIndex || isTest) {
+		while (getCharaIndex == presentIndex || isExcluded) {
 			getCharaIndex = Random.Range (1, 50);
 
-			isTest = false;
-			foreach (int test in testList) {
-				if (getCharaIndex == test) {
-					isTest = true;
+			isExcluded = false;
+			foreach (int excludeIndex in excludeList) {
+				if (getCharaIndex == excludeIndex) {
+					isExcluded = true;
 					break;
 				}
 			}
@@ -276,7 +276,7 @@ public class Gacha : MonoBehaviour {
 		getCharaWindow.SetActive (true);
 	}
 
-	private IEnumerator testtest () {
+	private IEnumerator closeCharaWindowWait () {
 		yield return new WaitForSeconds (3f);
 		closeCharaWindow ();
 	}
