@@ -11,7 +11,7 @@ namespace Host
 
         public static void Register()
         {
-            for (int i = 0; i <= 50; i++)
+            for (int i = 0; i < TitleGacha.Charas; i++)
             {
                 string name = "PlayerCharacter" + (i / 10) + (i % 10);
                 Engine.RegisterPrefab("Character/" + name, () => Player(name));

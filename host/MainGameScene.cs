@@ -44,7 +44,7 @@ namespace Host
             MainGame_Master master = Add<MainGame_Master>(uiRoot);
             GameMainUIPanel ui = MainGameUI.Build(uiRoot.transform, master);
             master.touchAreaObj = ui.touchAreaObj;
-            uiRoot.transform.localScale = Vector3.one * (2f / 480f);    // NGUI's root: 480 pixels high are 2 units
+            uiRoot.transform.localScale = Vector3.one * TitleScene.UiScale;    // NGUI's root: 480 pixels high are 2 units
 
             GameObject stage = Obj("StageGroup");
             Add<StageGroup>(stage, g =>

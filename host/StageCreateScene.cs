@@ -41,13 +41,13 @@ namespace Host
             // NGUI: far from the stage, so the stage's raycasts never meet a button.
             GameObject root = Obj("UIRoot", null, -1000, -1000, 0);
             root.layer = 5;
-            Transform r0 = root.transform;
-            GameObject uiCam = Obj("Camera", r0);
+            Transform uiRoot = root.transform;
+            GameObject uiCam = Obj("Camera", uiRoot);
             Add<Camera>(uiCam, c => { c.orthographic = true; c.orthographicSize = 1; });
             Add<UICamera>(uiCam);
 
             // the create touch area: StageCreateUI takes OnPress/OnDrag here
-            GameObject area = Obj("StageCreateUI", r0, 0, 0, 10);
+            GameObject area = Obj("StageCreateUI", uiRoot, 0, 0, 10);
             Box(area, new Vector3(800, 480, 1));
             UIEventTrigger areaTrigger = Add<UIEventTrigger>(area);
             StageCreateUI ui = Add<StageCreateUI>(area);
@@ -55,7 +55,7 @@ namespace Host
             EventDelegate.Set(areaTrigger.onRelease, ui.createReleaseEvent);
 
             // camera mode: the layout touch area (drag, double tap) and the zoom buttons
-            GameObject camSet = Obj("CameraModeUI", r0);
+            GameObject camSet = Obj("CameraModeUI", uiRoot);
             GameObject layoutArea = Obj("LayoutTouchArea", camSet.transform, 0, 192);
             Box(layoutArea, new Vector3(800, 96, 1));
             StageCreateCameraMove move = Add<StageCreateCameraMove>(layoutArea, m => { m.layoutCam = layout; m.layoutCheckFlame = flame; });
@@ -63,7 +63,7 @@ namespace Host
             Button("ZoomOutButton", camSet.transform, move.zoomOut, 350, 40);
 
             // create mode: back, make/delete, the kind select, the data buttons
-            GameObject createSet = Obj("CreateModeUI", r0);
+            GameObject createSet = Obj("CreateModeUI", uiRoot);
             Transform cs = createSet.transform;
             Button("BackButton", cs, ui.backStageButtonEvent, -350, 120);
             UILabel makeTxt = Label("Label", Button("MakeButton", cs, ui.changeMakeMode, -350, 40).transform, "Make");
@@ -86,14 +86,14 @@ namespace Host
             Button("ClearButton", dataList.transform, ui.objCrearButtonEvent, 0);
 
             // the window
-            GameObject window = Inactive(Obj("Window", r0, 0, 0, -10));
+            GameObject window = Inactive(Obj("Window", uiRoot, 0, 0, -10));
             Transform w = window.transform;
             Box(window, new Vector3(800, 480, 1));
             UILabel title = Label("TitleLabel", w, "", null);
             GameObject ok = Button("OKButton", w, null, 100, -180);
             GameObject cancel = Button("CancelButton", w, null, -100, -180);
             GameObject saveInput = Obj("SaveNameInput", w);
-            UISprite[] saveAreas = Buttons(saveInput.transform, "SaveArea", 5, i => Call(ui, "setAreaButton" + i.ToString("00")), 100);
+            UISprite[] saveAreas = Buttons(saveInput.transform, "SaveArea", TitleScene.Areas, i => Call(ui, "setAreaButton" + i.ToString("00")), 100);
             UISprite[] saveStages = Buttons(saveInput.transform, "SaveStage", 30, i => Call(ui, "setStageButton" + i.ToString("00")), 0);
             GameObject stageList = Obj("StageList", w);
             GameObject scroll = Obj("LoadListScrollView", stageList.transform);
@@ -101,7 +101,7 @@ namespace Host
             Add<UIScrollView>(scroll);
             Add<UIGrid>(scroll, g => g.cellWidth = 120);
             GameObject regular = Obj("RegularStageList", w);
-            UISprite[] regularAreas = Buttons(regular.transform, "RegularArea", 5, i => Call(ui, "setLoadRegularAreaButton" + i.ToString("00")), 100);
+            UISprite[] regularAreas = Buttons(regular.transform, "RegularArea", TitleScene.Areas, i => Call(ui, "setLoadRegularAreaButton" + i.ToString("00")), 100);
             UISprite[] regularStages = Buttons(regular.transform, "RegularStage", 16, i => Call(ui, i == 16 ? "setLoadregularStageButtonBoss" : "setLoadregularStageButton" + i.ToString("00")), 0);
             regularStages[15].name = "RegularStageBoss";
 

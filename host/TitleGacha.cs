@@ -21,7 +21,7 @@ namespace Host
             GameObject getChara = Inactive(Obj("GetCharaWindow", panel.transform));
             Box(getChara, new Vector3(800, 480, 1));
             GameObject title = Obj("GachaTitle", panel.transform, 0, 200);
-            Add<Gacha>(go, g =>
+            Gacha gacha = Add<Gacha>(go, g =>
             {
                 g.leverTransform = lever;
                 g.titleObj = title;
@@ -41,7 +41,6 @@ namespace Host
                 g.coinCountTxt = Label("CoinCount", panel.transform);
                 g.debugGachaCount = Label("GachaCount", panel.transform);
             });
-            Gacha gacha = go.GetComponent<Gacha>();
             EventDelegate.Set(Add<UIEventTrigger>(getChara).onClick, gacha.closeCharaWindow);
             Button("DebugPlusCoinButton", panel.transform, gacha.debugPlusCoin, -330, 190);
             return panel;

@@ -32,8 +32,7 @@ namespace UnityEngine
         public static Object Instantiate(Object original) { return Engine.Clone(original, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            Object copy = Engine.Clone(original, t => { t.position = position; t.rotation = rotation; });
-            return copy;
+            return Engine.Clone(original, t => { t.position = position; t.rotation = rotation; });
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }

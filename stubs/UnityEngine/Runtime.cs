@@ -130,7 +130,6 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         static Vector2? finger;
         static bool ended;
-        static bool fresh;
 
         public static Touch[] touches { get { return current.ToArray(); } }
         public static int touchCount { get { return current.Count; } }
@@ -142,7 +141,7 @@ namespace UnityEngine
         {
             Vector2 p = new Vector2(x, y);
             Vector2 delta = finger.HasValue ? p - finger.Value : Vector2.zero;
-            fresh = !finger.HasValue;
+            bool fresh = !finger.HasValue;
             finger = p;
             current.Clear();
             current.Add(new Touch { position = p, deltaPosition = delta, phase = fresh ? TouchPhase.Began : TouchPhase.Moved });

@@ -79,8 +79,7 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 p)
         {
-            Vector3 local = rotation * Vector3.Scale(lossyScale, p);
-            return position + local;
+            return position + rotation * Vector3.Scale(lossyScale, p);
         }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
