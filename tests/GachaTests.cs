@@ -1,4 +1,4 @@
-// Gacha and character select in 00Title: one test per job of issue 5, then the rules they rest on.
+// Gacha and character select in 00Title, then the rules they rest on.
 using System;
 using System.IO;
 using System.Linq;
@@ -31,7 +31,7 @@ namespace Tests
         static string Name(int i) { return File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Resources", "Localization.txt")).First(l => l.StartsWith("chara_name" + i + ",")).Split(',')[1]; }
 
         [Fact]
-        public void Job1_GachaTurnsForCoins()
+        public void GachaTurnsForCoins()
         {
             string o = Run(New(("coin", 90)), ToGacha, Pull, new[] { "show GachaMessageLabel", "send DebugPlusCoinButton OnClick" }, Pull,
                 new[] { "send GachaMachine playEvent", "send GachaMachine playEvent2", "wait 4", "show GetCharaName", "show GachaNewIcon", "show SelectCharaNameLabel",
@@ -52,7 +52,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job2_NearestIconIsSelected()
+        public void NearestIconIsSelected()
         {
             string o = Run(New(("chara05", 1)), ToStageSelect, new[] { "send Chara05 OnClick", "frames 60", "show SelectCharaNameLabel", "show CharacterSelect/NewIcon",
                 "send Chara09 OnClick", "frames 120", "show SelectCharaNameLabel", "send Chara50 OnClick", "frames 200", "show SelectCharaNameLabel", "prefs" });
@@ -64,7 +64,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job3_ChoosingChecksGetsOrAsks()
+        public void ChoosingChecksGetsOrAsks()
         {
             string o = Run(New(("ticketCount", 1)), ToStageSelect, new[] { "send CharaDataButton OnClick", "show SocialButtonList", "send CheckCloseButton OnClick",
                 "send Chara05 OnClick", "frames 60", "send CharaDataButton OnClick", "show TicketGetCharaWindow", "send GetCharaButton OnClick", "show SpecialCharaMessage",
@@ -84,7 +84,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job4_TicketsNeedNetworkAndPayment()
+        public void TicketsNeedNetworkAndPayment()
         {
             HostRun off = New();
             off.Env["GAME_NETWORK"] = "none";
@@ -98,9 +98,9 @@ namespace Tests
             Assert.Equal("50", Pref(o, "ticketCount"));
         }
 
-        // In-process (engine statics): a paid answer from the billing stand-in (job 4) and the egg particles (job 7).
+        // In-process (engine statics): a paid answer from the billing stand-in and the egg particles.
         [Fact]
-        public void Job4And7_PaidTicketAndEggParticles_InProcess()
+        public void PaidTicketAndEggParticles_InProcess()
         {
             HostRun h = New();
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", h.DataPath);
@@ -127,7 +127,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job5_BonusChickIsGiven()
+        public void BonusChickIsGiven()
         {
             string o = Run(New(("releasebonus", 1)), ToStageSelect, new[] { "show SpecialCharaMessage", "show CheckCharaName", "prefs" });
             Assert.Contains("SpecialCharaMessage active", o);
@@ -138,7 +138,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job6_ShareWritesPngAndPosts()
+        public void ShareWritesPngAndPosts()
         {
             HostRun h = New();
             string old = Path.Combine(h.DataPath, "old.png");

@@ -1,4 +1,4 @@
-// The main game (01MainGame) played through the host: one test a job, then the rules they rest on.
+// The main game (01MainGame) played through the host, then the rules they rest on.
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;

@@ -1,4 +1,4 @@
-// The stage creator (09StageCreate) through the host: one test per job, then its rules.
+// The stage creator (09StageCreate) through the host, then its rules.
 // The main camera shows 48 pixels a unit: touch 48*x, 48*y is world x, y (a cell's row y is y..y+1).
 using System.IO;
 using System.Reflection;

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Issue 4: stage select and menu, driven through the host's 00Title scene.
+    // Stage select and menu, driven through the host's 00Title scene.
     public class StageSelectTests
     {
         static readonly string[] ToStageSelect = { "send GameStartButton OnClick", "wait 3" };

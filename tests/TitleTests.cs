@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Issue 2: launch, title, sound, back key, through the host as a player drives it.
+    // Launch, title, sound, back key, through the host as a player drives it.
     public class TitleTests
     {
         [Fact]
